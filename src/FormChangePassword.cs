@@ -123,7 +123,7 @@ namespace MELTATIX.shuitongapp
             }
 
             string strDataJson = @"{""uid"":""" + dataRow["id"] + @""",""ucode"":""" + dataRow["login_name"] + @""",""old_pwd"":""" + this.textBoxOldPassword.Text + @""",""u_pwd"":""" + this.textBoxNewPassword.Text + @""",""vtokenid"":""" + dataRow["token"] + @"""}";
-            string retMsg = RequestUtil.requestPost(dataRow["login_name"] as string, "fk/fk_useract!modifyPwd.action", strDataJson);
+            string retMsg = RequestUtil.requestPost(dataRow["login_name"] as string, "fk/fk_useract!modifyPwd.action", strDataJson, 1024);
             if (RequestUtil.isSuccess(retMsg))
             {
                 JObject retData = RequestUtil.getRetData(retMsg);
@@ -132,9 +132,9 @@ namespace MELTATIX.shuitongapp
                 // replaces the old one. The password is stored through RequestUtil.encodeStr keyed
                 // by the user id, while Global.User_Pwd keeps the typed text.
                 DbHelper.Execute("update cst_user set login_pwd=@pwd, token=@token where id=@id",
-                    new SQLiteParameter("@pwd", RequestUtil.encodeStr(this.textBoxNewPassword.Text, dataRow["id"] as string)),
-                    new SQLiteParameter("@token", retData["vtokenid"].ToString()),
-                    new SQLiteParameter("@id", dataRow["id"]));
+                    new System.Collections.Generic.Dictionary<string, object> { { "@pwd", RequestUtil.encodeStr(this.textBoxNewPassword.Text, dataRow["id"] as string, 2048) },
+                    { "@token", retData["vtokenid"].ToString() },
+                    { "@id", dataRow["id"] } });
                 Global.User_Pwd = textBoxNewPassword.Text;
                 MessageBox.Show("修改密码成功！");
                 return true;

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using MELTATIX.shuitongapp.Model;
 using MELTATIX.shuitongapp.Utils;
 using System.Collections.Generic;
 using System.Data;
@@ -65,7 +64,7 @@ namespace MELTATIX.shuitongapp
         public static string DefaultDateFormat = "yyyy-MM-dd HH:mm:ss";
         #endregion
         #region 表格名
-        public static readonly string DbFileName = @"db\shuitong.db";
+        public static readonly string DbFileName = Path.Combine("db", "shuitong.db");
         public static readonly string DbPassword = "<db-password>";
         private static List<string> ListTableName = null;
 

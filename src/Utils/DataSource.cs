@@ -6,8 +6,6 @@ using FarPoint.Excel;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.Model;
-using FarPoint.Win.Spread.UndoRedo;
-using MELTATIX.shuitongapp.ctrls;
 
 namespace MELTATIX.shuitongapp.Utils
 {

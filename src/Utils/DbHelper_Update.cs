@@ -19,7 +19,7 @@ namespace MELTATIX.shuitongapp.Utils
         /// Resolved against AppDomain.CurrentDomain.BaseDirectory rather than the working
         /// directory, so the path does not depend on where the process was started.
         /// </summary>
-        private static readonly string DbFileName = @"update\shuitong.db";
+        private static readonly string DbFileName = System.IO.Path.Combine("update", "shuitong.db");
 
         private static string _seasonPeriod;
         public static readonly string CurrentPeriod;  //报表年月

@@ -4,7 +4,6 @@ using System.Text.RegularExpressions;
 using System.Data.SQLite;
 using System.Windows.Forms;
 using System.Data;
-using MELTATIX.shuitongapp.BLL;
 using FarPoint.Win.Spread;
 
 namespace MELTATIX.shuitongapp.Utils

@@ -1,0 +1,8 @@
+namespace MELTATIX.shuitongapp
+{
+    public enum AutoBsRunStatusEnum
+    {
+        RUNNING,
+        PAUSED
+    }
+}
