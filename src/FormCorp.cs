@@ -126,6 +126,14 @@ namespace MELTATIX.shuitongapp
             this.tableLayoutPanel1.Font = new Font("宋体", 10.5F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(134)));
             this.tableLayoutPanel1.Name = "tableLayoutPanel1";
             this.tableLayoutPanel1.Padding = new Padding(10);
+            this.textBoxUnitCode.Name = "textBoxUnitCode";
+            this.textBoxUnitName.Name = "textBoxUnitName";
+            this.textBoxIndustry.Name = "textBoxIndustry";
+            this.checkBoxSmall.Name = "checkBoxSmall";
+            this.checkBoxHighTech.Name = "checkBoxHighTech";
+            this.checkBoxSoftware.Name = "checkBoxSoftware";
+            this.textBoxCertificationTime.Name = "textBoxCertificationTime";
+            this.textBoxFirstProfitYear.Name = "textBoxFirstProfitYear";
             this.addRow("纳税人识别号", this.textBoxUnitCode);
             this.addRow("公司名称", this.textBoxUnitName);
             this.addRow("行业代码", this.textBoxIndustry);
