@@ -41,14 +41,15 @@ public static class Ui
 
     private static bool serverStarted;
 
-    // 服务器替身在测试进程内只启动一次
+    // 每个测试从服务器替身的初始数据开始(未付费, 初始密码和令牌)
     public static void StartServer()
     {
-        if (!serverStarted)
+        if (serverStarted)
         {
-            MELTATIX.shuitongapp.Server.FkServer.Start();
-            serverStarted = true;
+            MELTATIX.shuitongapp.Server.FkServer.Stop();
         }
+        MELTATIX.shuitongapp.Server.FkServer.Start();
+        serverStarted = true;
     }
 
     public static T Find<T>(Control parent, string name) where T : Control

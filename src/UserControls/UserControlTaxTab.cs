@@ -55,6 +55,7 @@ namespace MELTATIX.shuitongapp.UserControls
 
         public void selectCell(string cellName)
         {
+            FindForm().Activate();
             SpreadTool.locateByCellName(fpSpread1, cellName);
         }
 
@@ -116,11 +117,14 @@ namespace MELTATIX.shuitongapp.UserControls
                 meltatixMessage.listSheetName = getSheetNames();
                 meltatixMessage.checkReport += checkReport;
                 meltatixMessage.selectCell += selectCell;
+                // 先显示窗口, 列出结果时文本框已创建, 引用的着色才能保留
+                meltatixMessage.Show(null, 0);
             }
             checkReport(false);
+            meltatixMessage.Activate();
         }
 
-        // 用报表自身的公式计算每个检查条件(单页时只查引用当前表的条件), 列出不成立的
+        // 每个检查条件放在表格范围外的单元格中由报表自身计算(单页时只查引用当前表的条件), 列出不成立的
         private int checkReport(bool isCurPage)
         {
             Cell cell = fpSpread1.Sheets[0].Cells[Global.MAX_ROW_COUNT, 0];

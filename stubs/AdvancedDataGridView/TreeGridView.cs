@@ -15,7 +15,7 @@ namespace AdvancedDataGridView
             Nodes = new TreeGridNodeCollection(this, null);
         }
 
-        public TreeGridNodeCollection Nodes { get; private set; }
+        public TreeGridNodeCollection Nodes { get; }
 
         public ImageList ImageList { get; set; }
 
@@ -67,7 +67,7 @@ namespace AdvancedDataGridView
             Nodes = new TreeGridNodeCollection(null, this);
         }
 
-        public TreeGridNodeCollection Nodes { get; private set; }
+        public TreeGridNodeCollection Nodes { get; }
 
         public bool Expand()
         {

@@ -55,6 +55,7 @@ namespace FarPoint.Win.Spread
             grid.CellToolTipTextNeeded += (s, e) => e.ToolTipText = e.RowIndex < 0 || e.ColumnIndex < 0 ? "" : active.Cells[e.RowIndex, e.ColumnIndex].Note;
             grid.RowPostPaint += (s, e) => TextRenderer.DrawText(e.Graphics, (e.RowIndex + 1).ToString(), grid.Font,
                 new Rectangle(e.RowBounds.Left, e.RowBounds.Top, grid.RowHeadersWidth, e.RowBounds.Height), grid.ForeColor);
+            grid.HandleCreated += (s, e) => grid.BeginInvoke(new Action(() => Select(active, true)));
             Controls.Add(grid);
             Controls.Add(tabs);
         }
@@ -108,17 +109,19 @@ namespace FarPoint.Win.Spread
         {
             if (s != active) return;
             grid.ClearSelection();
-            if (show && s.ActiveRow < grid.RowCount && s.ActiveColumn < grid.ColumnCount && grid.Columns[s.ActiveColumn].Visible)
+            if (show && grid.IsHandleCreated && s.ActiveRow < grid.RowCount && s.ActiveColumn < grid.ColumnCount && grid.Columns[s.ActiveColumn].Visible)
                 grid.CurrentCell = grid[s.ActiveColumn, s.ActiveRow];
         }
 
-        // A reference to a sheet the workbook lacks becomes #REF!, and a formula that does not parse throws here:
-        // ClosedXML's calculation chain breaks on either once the formula is in a cell.
-        internal string Fix(IXLWorksheet ws, string f)
+        static readonly IXLWorksheet Scratch = new XLWorkbook().AddWorksheet();
+
+        // A reference to a sheet the workbook lacks becomes #REF!, and a formula that does not parse throws here
+        // (evaluated on an empty sheet, so cheaply): ClosedXML's calculation chain breaks on either once in a cell.
+        internal string Fix(string f)
         {
             f = Regex.Replace(f.TrimStart('='), @"('(?:[^']|'')+'|[^\s!'(),+\-*/&=<>:^;""{}]+)!\$?[A-Za-z]{1,3}\$?\d+(:\$?[A-Za-z]{1,3}\$?\d+)?",
                 m => Book.Worksheets.Contains(m.Groups[1].Value.Trim('\'').Replace("''", "'")) ? m.Value : "#REF!");
-            ws.Evaluate(f);
+            Scratch.Evaluate(f);
             return f;
         }
 

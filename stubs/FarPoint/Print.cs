@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Drawing.Printing;
 using System.Linq;
 using System.Windows.Forms;
+using ClosedXML.Excel;
 
 namespace FarPoint.Win.Spread
 {
@@ -113,7 +114,9 @@ namespace FarPoint.Win.Spread
                         var rect = new RectangleF(x, y, cw, h);
                         var b = s.Cells[row, c].BackColor;
                         if (!b.IsEmpty) using (var br = new SolidBrush(b)) g.FillRectangle(br, rect);
-                        if (p.ShowBorder) g.DrawRectangle(Pens.Black, x, y, cw, h);
+                        var bd = cell.Style.Border;
+                        if (p.ShowBorder || new[] { bd.LeftBorder, bd.TopBorder, bd.RightBorder, bd.BottomBorder }.Any(v => v != XLBorderStyleValues.None))
+                            g.DrawRectangle(Pens.Black, x, y, cw, h);
                         var align = cell.Value.IsNumber ? StringAlignment.Far : StringAlignment.Near;
                         g.DrawString(cell.GetFormattedString(), font, Brushes.Black, rect, new StringFormat { Alignment = align, LineAlignment = StringAlignment.Center });
                     }

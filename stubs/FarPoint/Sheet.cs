@@ -49,11 +49,11 @@ namespace FarPoint.Win.Spread
             Protect = ws.IsProtected;
         }
 
-        public string SheetName { get => Ws.Name; set => Ws.Name = value; }
+        public string SheetName { get => Ws.Name; set { Ws.Name = value; Spread.ShowTabs(); } }
         public bool Visible { get; set; }
         public bool Protect { get; set; }
-        public int RowCount { get => rows; set { rows = value; Spread?.Resized(this); } }
-        public int ColumnCount { get => cols; set { cols = value; Spread?.Resized(this); } }
+        public int RowCount { get => rows; set { rows = value; Spread.Resized(this); } }
+        public int ColumnCount { get => cols; set { cols = value; Spread.Resized(this); } }
         public PrintInfo PrintInfo { get; set; } = new PrintInfo();
         public Cells Cells => new Cells(this);
         public Rows Rows => new Rows(this);
@@ -65,13 +65,13 @@ namespace FarPoint.Win.Spread
 
         public string GetText(int row, int col) => Cells[row, col].Text;
 
-        public void ClearSelection() => Spread?.Select(this, false);
+        public void ClearSelection() => Spread.Select(this, false);
 
         public void SetActiveCell(int row, int col, bool clearSelection)
         {
             ActiveRow = row;
             ActiveColumn = col;
-            Spread?.Select(this, true);
+            Spread.Select(this, true);
         }
 
         public void Reset()
@@ -120,14 +120,16 @@ namespace FarPoint.Win.Spread
 
         public string Text => X.GetFormattedString();
 
-        // Setting null keeps the last computed value as a plain value.
+        // Setting null keeps the last computed value as a plain value; setting the same formula changes nothing.
         public string Formula
         {
             get => X.FormulaA1;
             set
             {
-                if (!string.IsNullOrEmpty(value)) Set(x => x.FormulaA1 = sheet.Spread.Fix(sheet.Ws, value));
-                else if (X.HasFormula) Set(x => x.Value = x.Value);
+                var f = string.IsNullOrEmpty(value) ? "" : sheet.Spread.Fix(value);
+                if (f == X.FormulaA1) return;
+                if (f == "") Set(x => x.Value = x.Value);
+                else Set(x => x.FormulaA1 = f);
             }
         }
 

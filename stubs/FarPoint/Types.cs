@@ -76,6 +76,6 @@ namespace FarPoint.Win.Spread
         readonly FpSpread spread;
         readonly SheetView sheet;
         internal SheetTab(FpSpread f, SheetView s) { spread = f; sheet = s; }
-        public Color BackColor { get => sheet.TabColor; set { sheet.TabColor = value; spread.ShowTabs(); } }
+        public Color BackColor { set { sheet.TabColor = value; spread.ShowTabs(); } }
     }
 }

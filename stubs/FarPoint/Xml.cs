@@ -78,7 +78,7 @@ namespace FarPoint.Win.Spread
                             w.WriteStartElement("Cell");
                             Attrs(w, "row", r, "column", c, "type", v.Type);
                             foreach (var p in Props) w.WriteAttributeString(p.Item1, p.Item2(cell));
-                            w.WriteString(v.IsBlank ? "" : v.IsText ? v.GetText() : v.IsBoolean ? Str(v.GetBoolean()) : v.IsError ? v.ToString() : Str(v.GetUnifiedNumber()));
+                            w.WriteString(v.IsBlank ? "" : v.IsText ? v.GetText() : v.IsBoolean ? Str(v.GetBoolean()) : v.IsError ? v.ToString() : v.GetUnifiedNumber().ToString("R", Inv));
                             w.WriteEndElement();
                         }
                     w.WriteEndElement();

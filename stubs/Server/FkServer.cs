@@ -40,10 +40,10 @@ namespace MELTATIX.shuitongapp.Server
                 data = JObject.Parse(reader.ReadToEnd());
             }
             uses.Clear();
-            listener = new HttpListener();
-            listener.Prefixes.Add(prefix);
-            listener.Start();
-            new Thread(Serve) { IsBackground = true }.Start();
+            HttpListener l = listener = new HttpListener();
+            l.Prefixes.Add(prefix);
+            l.Start();
+            new Thread(() => Serve(l)) { IsBackground = true }.Start();
             return prefix;
         }
 
@@ -66,14 +66,14 @@ namespace MELTATIX.shuitongapp.Server
             return uses.TryGetValue(login, out n) ? n : 0;
         }
 
-        private static void Serve()
+        private static void Serve(HttpListener l)
         {
             while (true)
             {
                 HttpListenerContext ctx;
                 try
                 {
-                    ctx = listener.GetContext();
+                    ctx = l.GetContext();
                 }
                 catch
                 {
@@ -194,11 +194,9 @@ namespace MELTATIX.shuitongapp.Server
                 // 一条对照可带 rows: 自 fromcell/tocell 起向下连续若干行
                 foreach (JObject m in data["mappings"].Where(m => reportnos.Contains((string)m["reportno"])))
                 {
-                    int[] from = Regex.Matches((string)m["fromcell"], "\\d+").Cast<Match>().Select(x => int.Parse(x.Value)).ToArray();
-                    int[] to = Regex.Matches((string)m["tocell"], "\\d+").Cast<Match>().Select(x => int.Parse(x.Value)).ToArray();
                     for (int i = 0; i < ((int?)m["rows"] ?? 1); i++)
                     {
-                        JObject f = new JObject { ["reportno"] = m["reportno"], ["fromcell"] = "r" + (from[0] + i) + "c" + from[1], ["tocell"] = "r" + (to[0] + i) + "c" + to[1] };
+                        JObject f = new JObject { ["reportno"] = m["reportno"], ["fromcell"] = Down((string)m["fromcell"], i), ["tocell"] = Down((string)m["tocell"], i) };
                         foreach (string field in new[] { "ismul", "isreference", "isnumber", "defaultvalue" })
                         {
                             f[field] = (string)m[field] ?? "";
@@ -209,11 +207,11 @@ namespace MELTATIX.shuitongapp.Server
                 uses[login] = left - 1;
                 return Ok(maps);
             }
-            // 风控规则: 送来的表名里的规则, isrecordprompt=1 时只要备案提示类; cells 不带表名的属规则自己的表
+            // 风控规则: 送来的表名里的规则, isrecordprompt=1 时只要备案提示类; 不带表名的单元格属规则自己的表, 公式原样
             HashSet<string> tabs = new HashSet<string>(p["tabnames"].Values<string>());
             var rules = data["rules"].Children<JObject>()
                 .Where(r => tabs.Contains((string)r["tab_name"]) && ((int?)p["isrecordprompt"] != 1 || (int)r["isrecordprompt"] == 1))
-                .Select(r => new { rule = r, cells = r["cells"].Values<string>().Select(c => c.Contains("!") ? c : r["tab_name"] + "!" + c).ToArray() }).ToList();
+                .Select(r => new { rule = r, cells = r["cells"].Values<string>().Select(c => Regex.IsMatch(c, "^[A-Z]+[0-9]+$") ? r["tab_name"] + "!" + c : c).ToArray() }).ToList();
             if (action == "fk/fk_riskrpt!query.action")
             {
                 return Ok(new JArray(rules.SelectMany(r => r.cells).Distinct()));
@@ -224,8 +222,7 @@ namespace MELTATIX.shuitongapp.Server
                 foreach (var r in rules)
                 {
                     string[] values = r.cells.Select(c => (string)p["rptmap"][c] ?? "0").ToArray();
-                    object[] literals = values.Select(v => Literal(v)).ToArray();
-                    if ((bool)new DataTable().Compute(string.Format((string)r.rule["condition"], literals), ""))
+                    if ((bool)new DataTable().Compute(string.Format((string)r.rule["condition"], values.Select(Literal).ToArray()), ""))
                     {
                         JObject f = (JObject)r.rule.DeepClone();
                         f.Remove("cells");
@@ -241,6 +238,13 @@ namespace MELTATIX.shuitongapp.Server
                 return ret;
             }
             return Fail("未知的请求:" + action);
+        }
+
+        // "r7c01" 下移 i 行, 列的写法不变
+        private static string Down(string cell, int i)
+        {
+            Match m = Regex.Match(cell, "r([0-9]+)(c[0-9]+)");
+            return "r" + (int.Parse(m.Groups[1].Value) + i) + m.Groups[2].Value;
         }
 
         // 数值原样 (加括号以便负数参与运算), 其余作字符串

@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using FarPoint.Win.Spread;
+using MELTATIX.shuitongapp;
+using MELTATIX.shuitongapp.UserControls;
+using MELTATIX.shuitongapp.Utils;
+using Xunit;
+
+// 纳税申报表界面在主窗口的子窗口中: 新报表按公司数据取数, 编辑、保存、重开, 检查窗口; 消息框由计时器记下文字后关闭
+public class TaxTabTests
+{
+    const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Instance;
+    const int Year = 2037;
+    const string Main = "A100000中华人民共和国企业所得税年度纳税申报表（A类）", Info = "A000000企业基础信息表";
+    readonly string corp = Guid.NewGuid().ToString("N");
+
+    static T Field<T>(object o, string name)
+    {
+        return (T)o.GetType().GetField(name, Any).GetValue(o);
+    }
+
+    public TaxTabTests()
+    {
+        DbHelper.InsertData("cst_corp", new Dictionary<string, object> { { "id", corp }, { "unitname", "申报测试公司" }, { "industry", "6510" }, { "is_small_company", (byte)1 } });
+        DbHelper.Execute("insert or replace into cst_tax_project(id, project_code, project_name) values('tt6001', '6001', '主营业务收入')", null);
+        DbHelper.InsertData("cst_project_amount", new Dictionary<string, object> { { "id", corp }, { "corp_id", corp }, { "import_year", Year }, { "project_code", "6001" }, { "adjustedaccrual", 1000000 } });
+        foreach (string[] a in new[] { new[] { "0102", "500000", "50000", "120000" }, new[] { "0105", "20000", "4000", "3000" } })
+            DbHelper.InsertData("cst_asset_detail_accrual", new Dictionary<string, object> { { "id", corp + a[0] }, { "corp_id", corp }, { "import_year", Year }, { "asset_id", a[0] },
+                { "ori_value", double.Parse(a[1]) }, { "deprociation_expense", double.Parse(a[2]) }, { "total_expense", double.Parse(a[3]) } });
+        DataSource.resetDataSource(null, 0);
+    }
+
+    UserControlTaxTab Open()
+    {
+        UserControlTaxTab tab = new UserControlTaxTab { Corp_ID = corp, IYear = Year, Dock = DockStyle.Fill };
+        Form main = new Form { IsMdiContainer = true, Size = new Size(1200, 800) };
+        Form child = new Form { MdiParent = main };
+        child.Controls.Add(tab);
+        main.Show();
+        child.Show();
+        tab.loadData();
+        return tab;
+    }
+
+    static List<string> Click(object control, string button)
+    {
+        List<string> messages = new List<string>();
+        Timer timer = new Timer { Interval = 200 };
+        timer.Tick += (s, e) =>
+        {
+            foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().GetField("msgbox_text", Any) != null).ToList())
+            {
+                messages.Add(Field<string>(f, "msgbox_text"));
+                f.Close();
+            }
+        };
+        timer.Start();
+        Field<Button>(control, button).PerformClick();
+        timer.Stop();
+        return messages;
+    }
+
+    static SheetView Sheet(UserControlTaxTab tab, string name)
+    {
+        return SpreadTool.getSheetByName(Field<FpSpread>(tab, "fpSpread1"), name);
+    }
+
+    // 用户在当前表格中录入 (锁定的单元格进不了编辑)
+    static void Edit(UserControlTaxTab tab, int row, int col, string text)
+    {
+        DataGridView grid = Field<FpSpread>(tab, "fpSpread1").Controls.OfType<DataGridView>().First();
+        grid.CurrentCell = grid[col, row];
+        if (grid.BeginEdit(true))
+        {
+            grid.EditingControl.Text = text;
+            grid.EndEdit();
+        }
+    }
+
+    [Fact]
+    public void NewWorkbookTakesCompanyData()
+    {
+        UserControlTaxTab tab = Open();
+        Assert.Equal(new object[] { "65", "6510", "是", "否", 2037d }, new[] { 5, 6, 8, 9, 11 }.Select(r => Sheet(tab, Info).Cells[r, 2].Value));
+        Assert.Equal("54,000.00", Sheet(tab, "A105080资产折旧、摊销及纳税调整明细表").GetText(29, 3));
+        SheetView main = Sheet(tab, Main);
+        Assert.Equal(new object[] { 1000000d, 54000d, 946000d, 236500d, 189200d, 47300d }, new[] { 2, 6, 14, 26, 27, 34 }.Select(r => main.Cells[r, 2].Value));
+        Assert.Equal("税款所属期间：2037年01月01日至2037年12月31日", Sheet(tab, "封面").Cells[4, 0].Value);
+        Assert.False(tab.cellEdited);
+        // 直接录入后改税收折旧, 调增额进入主表; 全表重算恢复取数
+        Click(tab, "buttonDirectInput");
+        Field<FpSpread>(tab, "fpSpread1").ActiveSheet = Sheet(tab, "A105080资产折旧、摊销及纳税调整明细表");
+        Edit(tab, 4, 6, "40000");
+        Assert.Equal(10000d, main.Cells[16, 2].Value);
+        Click(tab, "buttonReCalculateAll");
+        Assert.Equal(0d, main.Cells[16, 2].Value);
+    }
+
+    [Fact]
+    public void EditSaveAndReopen()
+    {
+        UserControlTaxTab tab = Open();
+        Edit(tab, 26, 3, "申报测试公司");
+        Assert.True(tab.cellEdited);
+        Assert.Contains("保存成功", Click(tab, "buttonSave").Single());
+        Assert.False(tab.cellEdited);
+        List<object[]> rows = DbHelper.LoadDataBySql("select tab_code, taxtabfile, versionno from cst_taxtab where corp_id='" + corp + "' and import_year=" + Year + " order by taxorder").Rows.Cast<System.Data.DataRow>().Select(r => r.ItemArray).ToList();
+        Assert.Equal("FM,A000000,A100000,A101010,A102010,A104000,A105000,A105080", string.Join(",", rows.Select(r => r[0])));
+        string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, (string)rows[0][1]);
+        Assert.True(rows.All(r => r[1].Equals(rows[0][1]) && "1.0".Equals(r[2])));
+        Assert.DoesNotContain("申报测试公司", File.ReadAllText(file));
+        FpSpread opened = new FpSpread();
+        Assert.True(SpreadTool.OpenXMLFileWithPassword(opened, file, RequestUtil.encodeStr(corp, corp, 2048), null));
+        Assert.Equal("申报测试公司", opened.Sheets[0].Cells[26, 3].Value);
+        UserControlTaxTab reopened = Open();
+        Assert.Equal("申报测试公司", Sheet(reopened, "封面").Cells[26, 3].Value);
+        Assert.Equal(1000000d, Sheet(reopened, Main).Cells[2, 2].Value);
+        Assert.False(reopened.cellEdited);
+    }
+
+    [Fact]
+    public void CheckListsFailedConditionsAndLocatesCells()
+    {
+        UserControlTaxTab tab = Open();
+        Edit(tab, 26, 0, "91110000123456789X");
+        Click(tab, "buttonCheck");
+        MeltatixMessage window = Application.OpenForms.OfType<MeltatixMessage>().Single(f => f.Visible);
+        RichTextBox text = Field<RichTextBox>(window, "richTextBox1");
+        Assert.Equal("1、封面!D27 纳税人名称不能为空\n2、A000000企业基础信息表!C5 从业人数应大于0\n", text.Text);
+        Assert.Equal("检查结果:2 条错误。", Field<Label>(window, "labelInfo").Text);
+        int at = text.Text.IndexOf(Info + "!C5");
+        text.Select(at, 5);
+        Assert.Equal(Color.DarkRed, text.SelectionColor);
+        window.GetType().GetMethod("richTextBox1_MouseDoubleClick", Any).Invoke(window, new object[] { null, null });
+        FpSpread spread = Field<FpSpread>(tab, "fpSpread1");
+        Assert.Equal(Info, spread.ActiveSheet.SheetName);
+        Assert.Equal(new[] { "单页检查完毕!" }, Click(window, "buttonReCheck"));
+        Assert.Equal("检查结果:1 条错误。", Field<Label>(window, "labelInfo").Text);
+        window.Visible = false;
+    }
+}
