@@ -1,7 +1,10 @@
 #!/bin/bash
 # 启动: 先起服务器替身, 再在程序目录中启动程序(无显示时用 Xvfb)
 cd "$(dirname "$0")" || exit 1
-dotnet build src/shuitongapp.csproj -nologo -v q >/dev/null && dotnet build stubs/Server/FkServer.csproj -nologo -v q >/dev/null || exit 1
+# 构建进程不常驻: 程序启动时遍历进程, 正在退出的进程会使 Mono 读进程名失败
+for p in src/shuitongapp.csproj stubs/Server/FkServer.csproj; do
+  dotnet build $p -nologo -v q -nodeReuse:false -p:UseSharedCompilation=false >/dev/null || exit 1
+done
 mono stubs/Server/bin/Debug/net48/FkServer.exe &
 server=$!
 trap 'kill $server' EXIT

@@ -69,7 +69,7 @@ namespace MELTATIX.shuitongapp
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.Name = "FormAsynchronizeInfo";
             this.ShowInTaskbar = false;
-            this.StartPosition = FormStartPosition.CenterParent;
+            this.StartPosition = FormStartPosition.CenterScreen;
             this.ResumeLayout(false);
         }
     }

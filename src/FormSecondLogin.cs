@@ -100,7 +100,7 @@ namespace MELTATIX.shuitongapp
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "FormSecondLogin";
-            this.StartPosition = FormStartPosition.CenterParent;
+            this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "风控检查 - 确认密码";
             this.ResumeLayout(false);
             this.PerformLayout();

@@ -39,12 +39,12 @@ namespace MELTATIX.shuitongapp.DataGridViewRichTextBox
         protected override void Paint(Graphics graphics, Rectangle clipBounds, Rectangle cellBounds, int rowIndex, DataGridViewElementStates cellState, object value, object formattedValue, string errorText, DataGridViewCellStyle cellStyle, DataGridViewAdvancedBorderStyle advancedBorderStyle, DataGridViewPaintParts paintParts)
         {
             base.Paint(graphics, clipBounds, cellBounds, rowIndex, cellState, value, null, errorText, cellStyle, advancedBorderStyle, paintParts & ~DataGridViewPaintParts.ContentForeground);
+            runs.Clear();
             string text = formattedValue as string;
             if (string.IsNullOrEmpty(text) || (paintParts & DataGridViewPaintParts.ContentForeground) == 0)
             {
                 return;
             }
-            runs.Clear();
             Region clip = graphics.Clip;
             graphics.SetClip(Rectangle.Intersect(clipBounds, cellBounds));
             int x = 2, y = 2, lineHeight = 0;

@@ -104,6 +104,8 @@ namespace MELTATIX.shuitongapp.Server
                     byte[] b64 = Encoding.UTF8.GetBytes(Convert.ToBase64String(Encoding.UTF8.GetBytes(ret.ToString(Formatting.None))));
                     reply = Encoding.UTF8.GetBytes(BitConverter.ToString(Aes(key, true, b64)).Replace("-", "").ToLower());
                 }
+                // 不保持连接: Mono 的客户端复用已被服务端关闭的空闲连接时会等到超时
+                ctx.Response.KeepAlive = false;
                 ctx.Response.OutputStream.Write(reply, 0, reply.Length);
                 ctx.Response.Close();
             }
