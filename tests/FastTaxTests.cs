@@ -37,7 +37,7 @@ public class FastTaxTests
     [Fact]
     public void FillsSavedWorkbookIntoTaxClient()
     {
-        Ui.StartServer();
+        FkServer.Start();
         int year = DateTime.Now.Year - 1;
         string client = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Path.Combine(client, "taxpc.0.0.1"));

@@ -15,7 +15,7 @@ namespace Tests
 
         public RequestUtilTests()
         {
-            Ui.StartServer();
+            FkServer.Start();
         }
 
         static JObject Post(string key, string action, string json)

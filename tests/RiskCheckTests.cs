@@ -126,7 +126,7 @@ public class RiskCheckTests
         Finding("1", "FK0002", 2, 1, 0);
         DbHelper.Execute("update cst_riskreport set dealdesc='已核对' where corp_id='" + corp + "'", null);
         Global.User_Pwd = "123456";
-        Ui.StartServer();
+        FkServer.Start();
         UserControlRiskCheck rc = Open(file);
         Assert.StartsWith("剩余次数 0 次", Ui.Field<LinkLabel>(rc, "labelLeftCount").Text);
         Func<List<string>> check = () => Ui.Answer(() => Call(rc, "buttonRiskCheck_Click", null, EventArgs.Empty), DialogResult.OK, f =>

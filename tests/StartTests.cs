@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using MELTATIX.shuitongapp;
 using MELTATIX.shuitongapp.UserControls;
+using MELTATIX.shuitongapp.Server;
 using MELTATIX.shuitongapp.Utils;
 using Xunit;
 
@@ -23,7 +24,7 @@ public class StartTests
     [Fact]
     public void LoginKeepsAccountAndRefusesWrongOrEmptyInput()
     {
-        Ui.StartServer();
+        FkServer.Start();
         FormLogin form = new FormLogin();
         Assert.Equal("用户名不能为空!", login(form, "", "123456"));
         Assert.StartsWith("登录失败:", login(form, "demo", "wrong"));
@@ -39,7 +40,7 @@ public class StartTests
     [Fact]
     public void PasswordChangeChecksPictureCodeAndKeepsNewToken()
     {
-        Ui.StartServer();
+        FkServer.Start();
         login(new FormLogin(), "demo", "123456");
         string oldToken = DbHelper.LoadDataBySql("select token from cst_user where id='1001'").Rows[0][0] as string;
         foreach (string[] change in new[] { new[] { "123456", "654321" }, new[] { "654321", "123456" } })
@@ -61,7 +62,7 @@ public class StartTests
     [Fact]
     public void NewerServerVersionPromptsOnce()
     {
-        Ui.StartServer();
+        FkServer.Start();
         Global.setFKVersion(0.9m);
         try
         {
@@ -111,18 +112,19 @@ public class StartTests
     [Fact]
     public void MainWindowOpensScreensOnChosenCompanyAndYear()
     {
-        Ui.StartServer();
+        FkServer.Start();
         login(new FormLogin(), "demo", "123456");
         FormCorp corp = new FormCorp(null);
         corp.Show();
         Ui.Find<TextBox>(corp, "textBoxUnitCode").Text = "91110000TEST00001";
-        Ui.Find<TextBox>(corp, "textBoxUnitName").Text = "主界面测试公司";
+        string name = "主界面测试公司" + Guid.NewGuid().ToString("N");
+        Ui.Find<TextBox>(corp, "textBoxUnitName").Text = name;
         Ui.Find<CheckBox>(corp, "checkBoxSmall").Checked = true;
         Ui.Find<Button>(corp, "buttonOK").PerformClick();
         Assert.Equal((byte)1, DbHelper.LoadDataBySql("select is_small_company from cst_corp where id=@id", new SQLiteParameter("@id", corp.corp_id)).Rows[0][0]);
         Form1 main = new Form1("1001");
         main.Show();
-        Ui.Field<ToolStripComboBox>(main, "comboBoxCorp").SelectedItem = "主界面测试公司";
+        Ui.Field<ToolStripComboBox>(main, "comboBoxCorp").SelectedItem = name;
         Ui.Answer(() =>
         {
             foreach (string menu in new[] { "menuSubjectAccrual", "menuAssetDetail", "menuTaxTab", "menuRiskCheck", "menuFastTax" })

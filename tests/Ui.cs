@@ -39,19 +39,6 @@ public static class Ui
         return messages;
     }
 
-    private static bool serverStarted;
-
-    // 每个测试从服务器替身的初始数据开始(未付费, 初始密码和令牌)
-    public static void StartServer()
-    {
-        if (serverStarted)
-        {
-            MELTATIX.shuitongapp.Server.FkServer.Stop();
-        }
-        MELTATIX.shuitongapp.Server.FkServer.Start();
-        serverStarted = true;
-    }
-
     public static T Find<T>(Control parent, string name) where T : Control
     {
         return (T)parent.Controls.Find(name, true)[0];

@@ -29,7 +29,8 @@ namespace MELTATIX.shuitongapp.Server
         }
 
         /// <summary>
-        /// 端口取自运行目录下 meltatix.ini 的 server= 地址; 每次启动重新载入数据, 次数清零
+        /// 端口取自运行目录下 meltatix.ini 的 server= 地址; 每次调用重新载入数据, 次数清零, 已在监听时不再重开
+        /// (Mono 的 HttpListener 关闭后立即在同一端口重开, 有时收不到请求)
         /// </summary>
         public static string Start()
         {
@@ -40,16 +41,14 @@ namespace MELTATIX.shuitongapp.Server
                 data = JObject.Parse(reader.ReadToEnd());
             }
             uses.Clear();
-            HttpListener l = listener = new HttpListener();
-            l.Prefixes.Add(prefix);
-            l.Start();
-            new Thread(() => Serve(l)) { IsBackground = true }.Start();
+            if (listener == null)
+            {
+                HttpListener l = listener = new HttpListener();
+                l.Prefixes.Add(prefix);
+                l.Start();
+                new Thread(() => Serve(l)) { IsBackground = true }.Start();
+            }
             return prefix;
-        }
-
-        public static void Stop()
-        {
-            listener.Close();
         }
 
         /// <summary>
