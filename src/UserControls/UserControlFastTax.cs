@@ -1,5 +1,6 @@
 using System;
 using System.Data.SQLite;
+using System.Threading;
 using System.Windows.Forms;
 using MELTATIX.shuitongapp.Utils;
 using MELTATIX.shuitongapp.ValueObject;
@@ -75,6 +76,8 @@ namespace MELTATIX.shuitongapp.UserControls
                 return;
             }
             setstatus(1);
+            // GssbTool 每填一格都在线程池上起一个约一秒的监视; 线程池须随即加线程, 服务器请求等才不会排队到超时
+            ThreadPool.SetMinThreads(200, 200);
             gssbTool = new GssbTool(this);
             gssbTool.startFillReport(checkBoxIsbl.Checked, textBoxName.Text, textBoxCode.Text, textBoxPwd.Text, DateTime.Now.ToString(Global.DefaultDateFormat));
         }

@@ -8,6 +8,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -17,7 +18,7 @@ namespace MELTATIX.shuitongapp.Server
 {
     public static class FkServer
     {
-        private static HttpListener listener;
+        private static TcpListener listener;
         private static JObject data;
         // 付费次数只在内存里, 默认 0
         private static Dictionary<string, int> uses = new Dictionary<string, int>();
@@ -30,12 +31,11 @@ namespace MELTATIX.shuitongapp.Server
 
         /// <summary>
         /// 端口取自运行目录下 meltatix.ini 的 server= 地址; 每次调用重新载入数据, 次数清零, 已在监听时不再重开
-        /// (Mono 的 HttpListener 关闭后立即在同一端口重开, 有时收不到请求)
         /// </summary>
         public static string Start()
         {
             string ini = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "meltatix.ini"));
-            string prefix = "http://127.0.0.1:" + new Uri(Regex.Match(ini, @"server\s*=\s*(\S+)").Groups[1].Value).Port + "/";
+            int port = new Uri(Regex.Match(ini, @"server\s*=\s*(\S+)").Groups[1].Value).Port;
             using (StreamReader reader = new StreamReader(typeof(FkServer).Assembly.GetManifestResourceStream("fkserver.json")))
             {
                 data = JObject.Parse(reader.ReadToEnd());
@@ -43,12 +43,11 @@ namespace MELTATIX.shuitongapp.Server
             uses.Clear();
             if (listener == null)
             {
-                HttpListener l = listener = new HttpListener();
-                l.Prefixes.Add(prefix);
-                l.Start();
-                new Thread(() => Serve(l)) { IsBackground = true }.Start();
+                listener = new TcpListener(IPAddress.Loopback, port);
+                listener.Start();
+                new Thread(Serve) { IsBackground = true }.Start();
             }
-            return prefix;
+            return "http://127.0.0.1:" + port + "/";
         }
 
         /// <summary>
@@ -65,49 +64,91 @@ namespace MELTATIX.shuitongapp.Server
             return uses.TryGetValue(login, out n) ? n : 0;
         }
 
-        private static void Serve(HttpListener l)
+        private static void Serve()
         {
             while (true)
             {
-                HttpListenerContext ctx;
-                try
-                {
-                    ctx = l.GetContext();
-                }
-                catch
-                {
-                    return;
-                }
-                string body = new StreamReader(ctx.Request.InputStream).ReadToEnd();
-                string hex = Regex.Match(body, "encodeParams=([0-9a-fA-F]*)").Groups[1].Value;
-                // dzfkey 需要仓库里没有的私钥, 不读; 依次用 "admin" 和各账户的登录名、用户id 试解
-                string key = new[] { "admin" }.Concat(Accounts().SelectMany(a => new[] { (string)a["login"], (string)a["id"] }))
-                    .FirstOrDefault(k => Decode(hex, k) != null);
-                byte[] reply = new byte[0];
-                if (key == null)
-                {
-                    ctx.Response.StatusCode = 400;
-                }
-                else
-                {
-                    JObject ret;
-                    try
-                    {
-                        ret = Handle(ctx.Request.Url.AbsolutePath.TrimStart('/'), Decode(hex, key));
-                    }
-                    catch (Exception e)
-                    {
-                        ret = Fail("服务器处理失败:" + e.Message);
-                    }
-                    ret["fk_version"] = data["fk_version"];
-                    byte[] b64 = Encoding.UTF8.GetBytes(Convert.ToBase64String(Encoding.UTF8.GetBytes(ret.ToString(Formatting.None))));
-                    reply = Encoding.UTF8.GetBytes(BitConverter.ToString(Aes(key, true, b64)).Replace("-", "").ToLower());
-                }
-                // 不保持连接: Mono 的客户端复用已被服务端关闭的空闲连接时会等到超时
-                ctx.Response.KeepAlive = false;
-                ctx.Response.OutputStream.Write(reply, 0, reply.Length);
-                ctx.Response.Close();
+                TcpClient client = listener.AcceptTcpClient();
+                new Thread(() => Connection(client)) { IsBackground = true }.Start();
             }
+        }
+
+        // HTTP/1.1 长连接, 只由客户端关闭: Mono 的客户端会在服务端已关闭的空闲连接上再发请求, 然后等到超时
+        private static void Connection(TcpClient client)
+        {
+            using (client)
+            using (NetworkStream stream = client.GetStream())
+            {
+                string head;
+                while ((head = ReadHead(stream)) != null)
+                {
+                    if (Regex.IsMatch(head, @"^Expect:\s*100-continue", RegexOptions.IgnoreCase | RegexOptions.Multiline))
+                    {
+                        Write(stream, "HTTP/1.1 100 Continue\r\n\r\n", new byte[0]);
+                    }
+                    byte[] body = new byte[int.Parse("0" + Regex.Match(head, @"^Content-Length:\s*(\d+)", RegexOptions.IgnoreCase | RegexOptions.Multiline).Groups[1].Value)];
+                    int read = 0, r;
+                    while (read < body.Length && (r = stream.Read(body, read, body.Length - read)) > 0)
+                    {
+                        read += r;
+                    }
+                    string path = Uri.UnescapeDataString(head.Split(' ')[1].Split('?')[0].TrimStart('/'));
+                    byte[] reply;
+                    lock (uses)
+                    {
+                        reply = Reply(path, Encoding.UTF8.GetString(body));
+                    }
+                    Write(stream, reply == null ? "HTTP/1.1 400 Bad Request\r\nContent-Length: 0\r\n\r\n" : "HTTP/1.1 200 OK\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: " + reply.Length + "\r\n\r\n", reply ?? new byte[0]);
+                }
+            }
+        }
+
+        // 请求头直到空行; 连接已关闭时为 null
+        private static string ReadHead(NetworkStream stream)
+        {
+            StringBuilder head = new StringBuilder();
+            int b;
+            while (!head.ToString().EndsWith("\r\n\r\n"))
+            {
+                if ((b = stream.ReadByte()) < 0)
+                {
+                    return null;
+                }
+                head.Append((char)b);
+            }
+            return head.ToString();
+        }
+
+        private static void Write(NetworkStream stream, string head, byte[] body)
+        {
+            byte[] h = Encoding.ASCII.GetBytes(head);
+            stream.Write(h, 0, h.Length);
+            stream.Write(body, 0, body.Length);
+        }
+
+        // 请求体 encodeParams=<AES 十六进制>&mcode=…; 无法解密时为 null
+        private static byte[] Reply(string path, string body)
+        {
+            string hex = Regex.Match(body, "encodeParams=([0-9a-fA-F]*)").Groups[1].Value;
+            // dzfkey 需要仓库里没有的私钥, 不读; 依次用 "admin" 和各账户的登录名、用户id 试解
+            string key = new[] { "admin" }.Concat(Accounts().SelectMany(a => new[] { (string)a["login"], (string)a["id"] }))
+                .FirstOrDefault(k => Decode(hex, k) != null);
+            if (key == null)
+            {
+                return null;
+            }
+            JObject ret;
+            try
+            {
+                ret = Handle(path, Decode(hex, key));
+            }
+            catch (Exception e)
+            {
+                ret = Fail("服务器处理失败:" + e.Message);
+            }
+            ret["fk_version"] = data["fk_version"];
+            byte[] b64 = Encoding.UTF8.GetBytes(Convert.ToBase64String(Encoding.UTF8.GetBytes(ret.ToString(Formatting.None))));
+            return Encoding.UTF8.GetBytes(BitConverter.ToString(Aes(key, true, b64)).Replace("-", "").ToLower());
         }
 
         // AESUtils: 密钥 = MD5(decodekey), 向量 = 其反序, CBC/PKCS7
