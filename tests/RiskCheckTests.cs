@@ -4,7 +4,6 @@ using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using FarPoint.Win.Spread;
 using MELTATIX.shuitongapp;
@@ -19,11 +18,6 @@ public class RiskCheckTests
 {
     const string Sheet = "A100000中华人民共和国企业所得税年度纳税申报表（A类）";
     readonly string corp = Guid.NewGuid().ToString("N");
-
-    static void Call(object o, string name, params object[] args)
-    {
-        o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
-    }
 
     void Finding(string version, string serverid, int checktype, int dealstatus, int prompt, string riskitem = "项目")
     {
@@ -63,14 +57,14 @@ public class RiskCheckTests
         Assert.Equal("FK0003", Shown(grid));
         Ui.Field<ComboBox>(rc, "comboBoxCheckType").SelectedItem = "全部";
         Ui.Field<CheckBox>(rc, "checkBoxIsRecordPrompt").Checked = true;
-        Call(rc, "loadGridData");
+        Ui.Call(rc, "loadGridData");
         Assert.Equal("FK0002", Shown(grid));
         Ui.Field<CheckBox>(rc, "checkBoxIsRecordPrompt").Checked = false;
         Ui.Field<ComboBox>(rc, "comboBoxDealStatus").SelectedItem = "全部";
         Ui.Field<ComboBox>(rc, "comboBoxVersion").SelectedItem = "1";
         Assert.Equal("FK0001", Shown(grid));
         grid.Rows[0].Cells[6].Value = true;
-        Call(grid, "OnCellContentClick", new DataGridViewCellEventArgs(6, 0));
+        Ui.Call(grid, "OnCellContentClick", new DataGridViewCellEventArgs(6, 0));
         grid.Rows[0].Cells[7].Value = "已核对";
         Assert.Equal("1已核对", DbHelper.LoadDataBySql("select dealstatus || dealdesc from cst_riskreport where id='" + grid.Rows[0].Cells[0].Value + "'").Rows[0][0]);
         rc.ParentForm.Close();
@@ -102,8 +96,8 @@ public class RiskCheckTests
             for (int x = 0; x < bounds.Width; x += 3)
             {
                 MouseEventArgs mouse = new MouseEventArgs(MouseButtons.Left, 2, bounds.X + x, bounds.Y + y, 0);
-                Call(grid, "OnCellMouseMove", new DataGridViewCellMouseEventArgs(3, 0, x, y, mouse));
-                Call(grid, "OnCellMouseDoubleClick", new DataGridViewCellMouseEventArgs(3, 0, x, y, mouse));
+                Ui.Call(grid, "OnCellMouseMove", new DataGridViewCellMouseEventArgs(3, 0, x, y, mouse));
+                Ui.Call(grid, "OnCellMouseDoubleClick", new DataGridViewCellMouseEventArgs(3, 0, x, y, mouse));
             }
         }
         Assert.Equal(new[] { Sheet + "!C3", Sheet + "!C4" }, selected.Distinct().OrderBy(s => s));
@@ -129,7 +123,7 @@ public class RiskCheckTests
         FkServer.Start();
         UserControlRiskCheck rc = Open(file);
         Assert.StartsWith("剩余次数 0 次", Ui.Field<LinkLabel>(rc, "labelLeftCount").Text);
-        Func<List<string>> check = () => Ui.Answer(() => Call(rc, "buttonRiskCheck_Click", null, EventArgs.Empty), DialogResult.OK, f =>
+        Func<List<string>> check = () => Ui.Answer(() => Ui.Call(rc, "buttonRiskCheck_Click", null, EventArgs.Empty), DialogResult.OK, f =>
         {
             if (!(f is FormSecondLogin))
             {

@@ -34,7 +34,7 @@ public class SubjectAssetTests
     // 点导入按钮: 在 Mono 的文件框里填 file 并打开 (文件框不记入消息), 消息框答 answer
     static List<string> Import(BaseUserControl uc, string handler, string file, DialogResult answer = DialogResult.Yes)
     {
-        return Ui.Answer(() => uc.GetType().GetMethod(handler, Any).Invoke(uc, new object[] { null, EventArgs.Empty }), answer, f =>
+        return Ui.Answer(() => Ui.Call(uc, handler, null, EventArgs.Empty), answer, f =>
         {
             FileDialog dialog = f.GetType().GetField("owner", Any)?.GetValue(f) as FileDialog;
             if (dialog != null)
@@ -71,8 +71,7 @@ public class SubjectAssetTests
         Assert.Equal(new[] { "资产明细发生额导入成功!" }, Import(ad, "buttonAssetDetailImport_Click", file));
         DataGridView grid = Ui.Field<DataGridView>(ad, "dataGridView1");
         Assert.Equal("0101 房屋、建筑物 固定资产 1000000 50000 200000", string.Join(" ", grid.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => c.Value)));
-        MethodInfo formula = typeof(DbHelper).Assembly.GetType("MELTATIX.shuitongapp.Utils.FormulaTool").GetMethod("getFormulaValue");
-        Assert.Equal("1000000+50000+200000", formula.Invoke(null, new object[] { new List<string>(), "zcyz(\"0101\",n)+zcbnzj(\"0101\",n)+zcljzj(\"0101+0102\",n)", corp, 2023 }));
+        Assert.Equal("1000000+50000+200000", FormulaTool.getFormulaValue(new List<string>(), "zcyz(\"0101\",n)+zcbnzj(\"0101\",n)+zcljzj(\"0101+0102\",n)", corp, 2023));
         file = Filled("zcmxfse.xlsx", 2, new[] { "0101" }, new[] { "9999" });
         Assert.Equal(new[] { "已经有旧导入数据存在，重新导入数据吗?", "资产类别编码 '9999' 不是预制编码，请调整导入数据！" }, Import(ad, "buttonAssetDetailImport_Click", file));
         file = Filled("zcmxfse.xlsx", 2, new[] { "0101" }, new[] { "0101" });

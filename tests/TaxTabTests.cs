@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using FarPoint.Win.Spread;
 using MELTATIX.shuitongapp;
@@ -11,18 +10,12 @@ using MELTATIX.shuitongapp.UserControls;
 using MELTATIX.shuitongapp.Utils;
 using Xunit;
 
-// 纳税申报表界面在主窗口的子窗口中: 新报表按公司数据取数, 编辑、保存、重开, 检查窗口; 消息框由计时器记下文字后关闭
+// 纳税申报表界面在主窗口的子窗口中: 新报表按公司数据取数, 编辑、保存、重开, 检查窗口
 public class TaxTabTests
 {
-    const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Instance;
     const int Year = 2037;
     const string Main = "A100000中华人民共和国企业所得税年度纳税申报表（A类）", Info = "A000000企业基础信息表";
     readonly string corp = Guid.NewGuid().ToString("N");
-
-    static T Field<T>(object o, string name)
-    {
-        return (T)o.GetType().GetField(name, Any).GetValue(o);
-    }
 
     public TaxTabTests()
     {
@@ -49,31 +42,18 @@ public class TaxTabTests
 
     static List<string> Click(object control, string button)
     {
-        List<string> messages = new List<string>();
-        Timer timer = new Timer { Interval = 200 };
-        timer.Tick += (s, e) =>
-        {
-            foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().GetField("msgbox_text", Any) != null).ToList())
-            {
-                messages.Add(Field<string>(f, "msgbox_text"));
-                f.Close();
-            }
-        };
-        timer.Start();
-        Field<Button>(control, button).PerformClick();
-        timer.Stop();
-        return messages;
+        return Ui.Answer(Ui.Field<Button>(control, button).PerformClick);
     }
 
     static SheetView Sheet(UserControlTaxTab tab, string name)
     {
-        return SpreadTool.getSheetByName(Field<FpSpread>(tab, "fpSpread1"), name);
+        return SpreadTool.getSheetByName(Ui.Field<FpSpread>(tab, "fpSpread1"), name);
     }
 
     // 用户在当前表格中录入 (锁定的单元格进不了编辑)
     static void Edit(UserControlTaxTab tab, int row, int col, string text)
     {
-        DataGridView grid = Field<FpSpread>(tab, "fpSpread1").Controls.OfType<DataGridView>().First();
+        DataGridView grid = Ui.Field<FpSpread>(tab, "fpSpread1").Controls.OfType<DataGridView>().First();
         grid.CurrentCell = grid[col, row];
         if (grid.BeginEdit(true))
         {
@@ -94,7 +74,7 @@ public class TaxTabTests
         Assert.False(tab.cellEdited);
         // 直接录入后改税收折旧, 调增额进入主表; 全表重算恢复取数
         Click(tab, "buttonDirectInput");
-        Field<FpSpread>(tab, "fpSpread1").ActiveSheet = Sheet(tab, "A105080资产折旧、摊销及纳税调整明细表");
+        Ui.Field<FpSpread>(tab, "fpSpread1").ActiveSheet = Sheet(tab, "A105080资产折旧、摊销及纳税调整明细表");
         Edit(tab, 4, 6, "40000");
         Assert.Equal(10000d, main.Cells[16, 2].Value);
         Click(tab, "buttonReCalculateAll");
@@ -130,17 +110,17 @@ public class TaxTabTests
         Edit(tab, 26, 0, "91110000123456789X");
         Click(tab, "buttonCheck");
         MeltatixMessage window = Application.OpenForms.OfType<MeltatixMessage>().Single(f => f.Visible);
-        RichTextBox text = Field<RichTextBox>(window, "richTextBox1");
+        RichTextBox text = Ui.Field<RichTextBox>(window, "richTextBox1");
         Assert.Equal("1、封面!D27 纳税人名称不能为空\n2、A000000企业基础信息表!C5 从业人数应大于0\n", text.Text);
-        Assert.Equal("检查结果:2 条错误。", Field<Label>(window, "labelInfo").Text);
+        Assert.Equal("检查结果:2 条错误。", Ui.Field<Label>(window, "labelInfo").Text);
         int at = text.Text.IndexOf(Info + "!C5");
         text.Select(at, 5);
         Assert.Equal(Color.DarkRed, text.SelectionColor);
-        window.GetType().GetMethod("richTextBox1_MouseDoubleClick", Any).Invoke(window, new object[] { null, null });
-        FpSpread spread = Field<FpSpread>(tab, "fpSpread1");
+        Ui.Call(window, "richTextBox1_MouseDoubleClick", null, null);
+        FpSpread spread = Ui.Field<FpSpread>(tab, "fpSpread1");
         Assert.Equal(Info, spread.ActiveSheet.SheetName);
         Assert.Equal(new[] { "单页检查完毕!" }, Click(window, "buttonReCheck"));
-        Assert.Equal("检查结果:1 条错误。", Field<Label>(window, "labelInfo").Text);
+        Assert.Equal("检查结果:1 条错误。", Ui.Field<Label>(window, "labelInfo").Text);
         window.Visible = false;
     }
 }

@@ -48,4 +48,9 @@ public static class Ui
     {
         return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
     }
+
+    public static void Call(object o, string name, params object[] args)
+    {
+        o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
+    }
 }
