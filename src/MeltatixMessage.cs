@@ -98,9 +98,8 @@ namespace MELTATIX.shuitongapp
 
         private void richTextBox1_MouseDoubleClick(object sender, MouseEventArgs e)
         {
-            // The caret position left by the double-click is the lookup key; an empty result does
-            // nothing.
-            string cellName = SpreadTool.locateForDoubleClick(richTextBox1, dicPosToSheetCell, richTextBox1.SelectionStart);
+            // The character under the mouse is the lookup key; an empty result does nothing.
+            string cellName = SpreadTool.locateForDoubleClick(richTextBox1, dicPosToSheetCell, richTextBox1.GetCharIndexFromPosition(e.Location));
             if (!string.IsNullOrEmpty(cellName))
             {
                 selectCell(cellName);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.SQLite;
 using System.IO;
@@ -140,5 +141,20 @@ public class StartTests
             Assert.Equal("1001", screen.User_ID);
         }
         main.Close();
+    }
+
+    [Fact]
+    public void ExitClosesMainWindowAfterCheckWindowOpened()
+    {
+        string name = "退出测试公司" + Guid.NewGuid().ToString("N");
+        DbHelper.InsertData("cst_corp", new Dictionary<string, object> { { "id", name }, { "unitname", name } });
+        Form1 main = new Form1("1001");
+        main.Show();
+        Ui.Field<ToolStripComboBox>(main, "comboBoxCorp").SelectedItem = name;
+        Ui.Answer(() => Ui.Field<ToolStripMenuItem>(main, "menuTaxTab").PerformClick());
+        Ui.Answer(() => Ui.Find<Button>(main, "buttonCheck").PerformClick());
+        Ui.Find<Button>(main.MdiChildren.OfType<MeltatixMessage>().Single(), "buttonHide").PerformClick();
+        Ui.Field<ToolStripMenuItem>(main, "menuExit").PerformClick();
+        Assert.True(main.IsDisposed);
     }
 }

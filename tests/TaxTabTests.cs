@@ -116,9 +116,17 @@ public class TaxTabTests
         int at = text.Text.IndexOf(Info + "!C5");
         text.Select(at, 5);
         Assert.Equal(Color.DarkRed, text.SelectionColor);
-        Ui.Call(window, "richTextBox1_MouseDoubleClick", null, null);
         FpSpread spread = Ui.Field<FpSpread>(tab, "fpSpread1");
-        Assert.Equal(Info, spread.ActiveSheet.SheetName);
+        // 双击每行开头的单元格引用: 选中引用所在的表和单元格
+        foreach (string cell in new[] { Info + "!C5", "封面!D27" })
+        {
+            text.Select(0, 0);
+            Point p = text.GetPositionFromCharIndex(text.Text.IndexOf(cell) + 1);
+            Ui.Call(window, "richTextBox1_MouseDoubleClick", text, new MouseEventArgs(MouseButtons.Left, 2, p.X + 2, p.Y + 2, 0));
+            Assert.Equal(cell.Split('!')[0], spread.ActiveSheet.SheetName);
+        }
+        DataGridViewCell current = spread.Controls.OfType<DataGridView>().First().CurrentCell;
+        Assert.Equal(new[] { 26, 3 }, new[] { current.RowIndex, current.ColumnIndex });
         Assert.Equal(new[] { "单页检查完毕!" }, Click(window, "buttonReCheck"));
         Assert.Equal("检查结果:1 条错误。", Ui.Field<Label>(window, "labelInfo").Text);
         window.Visible = false;
