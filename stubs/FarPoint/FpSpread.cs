@@ -52,12 +52,32 @@ namespace FarPoint.Win.Spread
                 if (!b.IsEmpty) e.CellStyle.BackColor = b;
                 if (c.Value is double) e.CellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
             };
-            grid.CellToolTipTextNeeded += (s, e) => e.ToolTipText = e.RowIndex < 0 || e.ColumnIndex < 0 ? "" : active.Cells[e.RowIndex, e.ColumnIndex].Note;
+            grid.Paint += (s, e) => PaintNotes(e.Graphics);
             grid.RowPostPaint += (s, e) => TextRenderer.DrawText(e.Graphics, (e.RowIndex + 1).ToString(), grid.Font,
                 new Rectangle(e.RowBounds.Left, e.RowBounds.Top, grid.RowHeadersWidth, e.RowBounds.Height), grid.ForeColor);
             grid.HandleCreated += (s, e) => grid.BeginInvoke(new Action(() => Select(active, true)));
             Controls.Add(grid);
             Controls.Add(tabs);
+        }
+
+        // A note's indicator in its cell's top-right corner; a sticky note's text in a box beside its cell.
+        void PaintNotes(Graphics g)
+        {
+            foreach (var x in active?.Ws.CellsUsed(XLCellsUsedOptions.Comments).Where(x => x.HasComment) ?? Enumerable.Empty<IXLCell>())
+            {
+                int r = x.Address.RowNumber - 1, c = x.Address.ColumnNumber - 1;
+                var b = r < grid.RowCount && c < grid.ColumnCount ? grid.GetCellDisplayRectangle(c, r, false) : Rectangle.Empty;
+                if (b.IsEmpty) continue;
+                var cell = active.Cells[r, c];
+                var z = cell.NoteIndicatorSize.IsEmpty ? new Size(5, 5) : cell.NoteIndicatorSize;
+                g.FillRectangle(Brushes.Red, b.Right - z.Width - 1, b.Top + 1, z.Width, z.Height);
+                if (cell.NoteStyle != NoteStyle.StickyNote) continue;
+                var size = g.MeasureString(cell.Note, grid.Font, 200);
+                var box = new RectangleF(b.Right + 4, b.Top, size.Width + 4, size.Height + 4);
+                g.FillRectangle(Brushes.LightYellow, box);
+                g.DrawRectangle(Pens.Black, box.X, box.Y, box.Width, box.Height);
+                g.DrawString(cell.Note, grid.Font, Brushes.Black, new RectangleF(box.X + 2, box.Y + 2, size.Width, size.Height));
+            }
         }
 
         public SheetView ActiveSheet
