@@ -62,41 +62,49 @@ namespace FarPoint.Win.Spread
         // -1 prints every visible sheet.
         public void PrintSheet(int index) => Print(index < 0 ? Sheets.List.Where(s => s.Visible).ToArray() : new[] { Sheets[index] });
 
-        // Sizes are in hundredths of an inch; a sheet's rows run on over as many pages as they need.
+        // Sizes are in hundredths of an inch; a sheet's rows run on over as many pages as they need. Each page is drawn
+        // into a 200 dpi bitmap put on the page (Mono's printer Graphics misplaces text), and landscape is a turned paper
+        // size (Mono's landscape jobs come out turned once more from the second page on).
         void Print(SheetView[] sheets)
         {
             var pi = sheets[0].PrintInfo;
             var doc = new PrintDocument { DocumentName = sheets[0].SheetName };
             var ps = doc.DefaultPageSettings;
             ps.Margins = new Margins(pi.Margin.Left, pi.Margin.Right, pi.Margin.Top, pi.Margin.Bottom);
+            if (pi.Orientation == PrintOrientation.Landscape && ps.PaperSize != null)
+                ps.PaperSize = new PaperSize(ps.PaperSize.PaperName, ps.PaperSize.Height, ps.PaperSize.Width);
             if (pi.ShowPrintDialog)
                 using (var d = new PrintDialog { Document = doc, UseEXDialog = true })
                     if (d.ShowDialog() != DialogResult.OK) return;
             int si = 0, row = 0;
-            doc.QueryPageSettings += (o, e) => e.PageSettings.Landscape = sheets[si].PrintInfo.Orientation == PrintOrientation.Landscape;
             doc.PrintPage += (o, e) =>
             {
                 var s = sheets[si];
                 var p = s.PrintInfo;
-                var g = e.Graphics;
+                var area = e.MarginBounds;
+                var page = new Bitmap(area.Width * 2, area.Height * 2);
+                var g = Graphics.FromImage(page);
+                g.Clear(Color.White);
+                g.ScaleTransform(2, 2);
                 var ws = s.Ws;
                 var font = new Font(FontFamily.GenericSansSerif, 9f);
-                float[] w = new float[s.ColumnCount];
+                // As Spread does by default, only the rows and columns up to the last cell holding data are printed.
+                var last = Last(ws, XLCellsUsedOptions.Contents);
+                int rows = Math.Min(s.RowCount, last?.RowNumber ?? 0);
+                float[] w = new float[Math.Min(s.ColumnCount, last?.ColumnNumber ?? 0)];
                 for (int c = 0; c < w.Length; c++)
                 {
                     w[c] = ws.Column(c + 1).IsHidden ? 0 : (float)ws.Column(c + 1).Width * 7.3f;
                     if (p.BestFitCols && w[c] > 0)
-                        for (int r = 0; r < s.RowCount; r++) w[c] = Math.Max(w[c], g.MeasureString(s.GetText(r, c), font).Width + 6);
+                        for (int r = 0; r < rows; r++) w[c] = Math.Max(w[c], g.MeasureString(s.GetText(r, c), font).Width + 6);
                 }
                 float scale = 1, total = w.Sum();
-                var area = e.MarginBounds;
                 if (p.UseSmartPrint)
                     foreach (var rule in p.SmartPrintRules.OfType<ScaleRule>())
                         for (scale = rule.Start; scale > rule.End && total * scale > area.Width; scale -= rule.Step) { }
-                g.TranslateTransform(area.Left, area.Top);
                 g.ScaleTransform(scale, scale);
                 float y = 0, height = area.Height / scale;
-                for (; row < s.RowCount; row++)
+                for (; row < rows; row++)
                 {
                     float h = (float)ws.Row(row + 1).Height * 100 / 72;
                     if (p.BestFitRows)
@@ -123,7 +131,10 @@ namespace FarPoint.Win.Spread
                     y += h;
                 }
                 font.Dispose();
-                if (row >= s.RowCount) { si++; row = 0; }
+                g.Dispose();
+                e.Graphics.DrawImage(page, area);
+                page.Dispose();
+                if (row >= rows) { si++; row = 0; }
                 e.HasMorePages = si < sheets.Length;
             };
             doc.Print();
