@@ -13,8 +13,8 @@ namespace MELTATIX.shuitongapp
             gp.AddEllipse(ClientRectangle);
             Region rg = new Region(gp);
             Region = rg;
+            // The control keeps the region it is given, so only the path is disposed.
             gp.Dispose();
-            rg.Dispose();
             base.OnCreateControl();
         }
     }

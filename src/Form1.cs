@@ -215,12 +215,6 @@ namespace MELTATIX.shuitongapp
             this.Close();
         }
 
-        private void Form1_FormClosing(object sender, FormClosingEventArgs e)
-        {
-            // 检查窗口关闭时只隐藏自己, 它的取消不挡住主窗口的关闭
-            e.Cancel = false;
-        }
-
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))
@@ -344,7 +338,6 @@ namespace MELTATIX.shuitongapp
             this.Name = "Form1";
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "企业所得税年度申报";
-            this.FormClosing += new FormClosingEventHandler(this.Form1_FormClosing);
             this.WindowState = FormWindowState.Maximized;
             this.menuStrip1.ResumeLayout(false);
             this.toolStrip1.ResumeLayout(false);

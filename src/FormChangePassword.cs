@@ -1,4 +1,5 @@
 using MELTATIX.shuitongapp.Utils;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.ComponentModel;
@@ -49,6 +50,7 @@ namespace MELTATIX.shuitongapp
         {
             var yzm = new YZMHelper();
             yzm.CreateImage();
+            this.pictureBoxCheckcode.BackgroundImage?.Dispose();
             this.pictureBoxCheckcode.BackgroundImage = yzm.Image;
             this.strYZM = yzm.Text;
         }
@@ -122,7 +124,7 @@ namespace MELTATIX.shuitongapp
                 return false;
             }
 
-            string strDataJson = @"{""uid"":""" + dataRow["id"] + @""",""ucode"":""" + dataRow["login_name"] + @""",""old_pwd"":""" + this.textBoxOldPassword.Text + @""",""u_pwd"":""" + this.textBoxNewPassword.Text + @""",""vtokenid"":""" + dataRow["token"] + @"""}";
+            string strDataJson = @"{""uid"":" + JsonConvert.ToString(dataRow["id"] as string) + @",""ucode"":" + JsonConvert.ToString(dataRow["login_name"] as string) + @",""old_pwd"":" + JsonConvert.ToString(this.textBoxOldPassword.Text) + @",""u_pwd"":" + JsonConvert.ToString(this.textBoxNewPassword.Text) + @",""vtokenid"":" + JsonConvert.ToString(dataRow["token"] as string) + @"}";
             string retMsg = RequestUtil.requestPost(dataRow["login_name"] as string, "fk/fk_useract!modifyPwd.action", strDataJson, 1024);
             if (RequestUtil.isSuccess(retMsg))
             {

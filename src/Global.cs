@@ -172,10 +172,10 @@ namespace MELTATIX.shuitongapp
             {
                 // Any failure, such as a missing TypeLib key, is swallowed and gives null.
                 using (RegistryKey hkml = Registry.ClassesRoot)
+                using (RegistryKey software = hkml.OpenSubKey("TypeLib"))
+                // guid类型的数据项对应BJGS使用的原始数据，1.0代表安装编号，HELPDIR是要读的路径KEY
+                using (RegistryKey subsoft = software.OpenSubKey(@"{55BE9C75-F8B3-4803-835A-5546691B045F}\1.0\HELPDIR"))
                 {
-                    RegistryKey software = hkml.OpenSubKey("TypeLib");
-                    // guid类型的数据项对应BJGS使用的原始数据，1.0代表安装编号，HELPDIR是要读的路径KEY
-                    RegistryKey subsoft = software.OpenSubKey(@"{55BE9C75-F8B3-4803-835A-5546691B045F}\1.0\HELPDIR");
                     if (subsoft != null)
                     {
                         retPath = subsoft.GetValue("").ToString();

@@ -116,10 +116,14 @@ namespace MELTATIX.shuitongapp
         }
         private void MeltatixMessage_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Cancelling the close and hiding instead keeps this instance and its event
-            // subscribers alive for the next Show call.
-            e.Cancel = true;
-            this.Visible = false;
+            // Cancelling the user's close and hiding instead keeps this instance and its event
+            // subscribers alive for the next Show call; the parent window or the application
+            // closing it is not cancelled.
+            if (e.CloseReason == CloseReason.UserClosing)
+            {
+                e.Cancel = true;
+                this.Visible = false;
+            }
         } 
 
         protected override void Dispose(bool disposing)

@@ -61,7 +61,14 @@ namespace MELTATIX.shuitongapp
                     FileName = Application.ExecutablePath,
                     Verb = "runas" //以管理员身份运行
                 };
-                Process.Start(prcInfo);
+                try
+                {
+                    Process.Start(prcInfo);
+                }
+                catch (System.ComponentModel.Win32Exception)
+                {
+                    // A declined elevation prompt only ends this copy.
+                }
                 Application.Exit();
             }
         }

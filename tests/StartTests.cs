@@ -44,7 +44,7 @@ public class StartTests
         FkServer.Start();
         login(new FormLogin(), "demo", "123456");
         string oldToken = DbHelper.LoadDataBySql("select token from cst_user where id='1001'").Rows[0][0] as string;
-        foreach (string[] change in new[] { new[] { "123456", "654321" }, new[] { "654321", "123456" } })
+        foreach (string[] change in new[] { new[] { "123456", "654\"3\\21" }, new[] { "654\"3\\21", "123456" } })
         {
             FormChangePassword form = new FormChangePassword { userid = "1001" };
             form.Show();

@@ -29,11 +29,11 @@ namespace MELTATIX.shuitongapp.Utils
                 string section = "server";
                 string key = "server";
                 string def = "";
-                string iniPath = "meltatix.ini";
+                string iniPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "meltatix.ini");
                 if (File.Exists(iniPath))
                 {
                     StringBuilder temp = new StringBuilder(1024);
-                    GetPrivateProfileString(section, key, def, temp, 1024, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, iniPath));
+                    GetPrivateProfileString(section, key, def, temp, 1024, iniPath);
                     serveraddr = temp.ToString();
                     // The trailing slash lets callers append an action path directly.
                     if (!serveraddr.EndsWith("/"))
@@ -157,16 +157,20 @@ namespace MELTATIX.shuitongapp.Utils
 			//{"rk_platform_version":["2020.3.12.15"],"event":-25772,"fk_version":["2021.2.10.15"],"msg":["最早请在8:30使用本应用发送请求"],"success":false,"serverVer":[]
 			JObject respJo = (JObject)JsonTool<object>.FromJson(rtnStr);
 
-			// A missing or empty fk_version counts as 1, so no update prompt follows.
-			decimal fk_svn_ver = (respJo["fk_version"] == null || string.IsNullOrEmpty(respJo["fk_version"].ToString())) ? 1 : Decimal.Parse(((JValue)(respJo["fk_version"])).Value as string);
-			decimal fk_cur_ver = Decimal.Parse(Global.getFKVersion());
+			// fk_version comes as an array of dotted versions, as in the sample above, or as one
+			// string. A missing or empty fk_version counts as 1.0, so no update prompt follows.
+			JToken fk_version = respJo["fk_version"] is JArray ? respJo["fk_version"].First : respJo["fk_version"];
+			Version fk_svn_ver = (fk_version == null || string.IsNullOrEmpty(fk_version.ToString())) ? new Version(1, 0) : new Version(fk_version.ToString());
+			Version fk_cur_ver = new Version(Global.getFKVersion());
 			// The prompt appears at most once per process. Returns true only when the user
 			// confirms with OK.
 			if (!Global.isPromptUpdate && fk_svn_ver > fk_cur_ver) {
                 Global.isPromptUpdate = true;
-				FormUpdateDown form = new FormUpdateDown();
-				form.setText("软件最新版本为 V" + fk_svn_ver + ", " + "您的客户端版本是 V" + fk_cur_ver + ", " + "建议您下载最新版本升级安装!");
-				return form.ShowDialog() == DialogResult.OK;
+				using (FormUpdateDown form = new FormUpdateDown())
+				{
+					form.setText("软件最新版本为 V" + fk_svn_ver + ", " + "您的客户端版本是 V" + fk_cur_ver + ", " + "建议您下载最新版本升级安装!");
+					return form.ShowDialog() == DialogResult.OK;
+				}
 			}
 			return false;
 		}
