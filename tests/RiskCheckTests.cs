@@ -48,9 +48,12 @@ public class RiskCheckTests
         Finding("2", "FK0001", 1, 0, 0);
         Finding("2", "FK0002", 0, 1, 1);
         Finding("2", "FK0003", 1, 1, 0);
+        Finding("2", "FK0004", 0, 0, 0);
+        DbHelper.Execute("update cst_riskreport set checktype=null where serverid='FK0004' and corp_id='" + corp + "'", null);
         UserControlRiskCheck rc = Open("");
         DataGridView grid = Ui.Field<DataGridView>(rc, "dataGridView1");
-        Assert.Equal("FK0001,FK0002,FK0003", Shown(grid));
+        Assert.Equal("FK0001,FK0002,FK0003,FK0004", Shown(grid));
+        Assert.Equal("提示类", grid.Rows[3].Cells[8].Value);
         Ui.Field<ComboBox>(rc, "comboBoxCheckType").SelectedItem = "必改类";
         Assert.Equal("FK0001,FK0003", Shown(grid));
         Ui.Field<ComboBox>(rc, "comboBoxDealStatus").SelectedItem = "已处理";
@@ -79,6 +82,13 @@ public class RiskCheckTests
         Assert.Equal(item.Replace("<", "＜"), string.Concat(nodes.Select(n => n.InnerText)));
         Assert.Equal(new[] { Sheet + "!C3", "C4" }, nodes.Where(n => n.Attributes["color"] == "Red").Select(n => n.InnerText));
         Assert.Equal("说明＜1", new DOMParser().parse_text("说明＜1").Nodes.Single().InnerText);
+        // 表名带正则符号; 表名后的 $ 列引用接运算符
+        foreach (string[] c in new[] { new[] { "表(A类)", "表(A类)!C3 大于 0" }, new[] { Sheet, Sheet + "!$C$4+C5 大于 0" } })
+        {
+            nodes = new DOMParser().parse_text(RichTextBoxTool.dealRichText(c[1], new List<string> { c[0] }, 9, Color.Black, 9, Color.Red)).Nodes;
+            Assert.Equal(c[1], string.Concat(nodes.Select(n => n.InnerText)));
+            Assert.Equal(c[1].Split(' ')[0].Split('+')[0], nodes.First(n => n.Attributes["color"] == "Red").InnerText);
+        }
     }
 
     [Fact]

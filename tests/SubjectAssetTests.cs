@@ -51,6 +51,12 @@ public class SubjectAssetTests
     {
         UserControlSubjectAccrual sa = new UserControlSubjectAccrual { Corp_ID = corp, IYear = 2023 };
         string file = Filled("sykmfse.xlsx", 2, new[] { "6001", "主营业务收入", "1500.5" }, new[] { "600101", "产品", "1000" }, new[] { "600102", "劳务", "500.5" }, new[] { "6051", "其他业务收入", "20" });
+        // 后面的说明表也有表头字样: 只用第一张表头齐全的表
+        using (XLWorkbook wb = new XLWorkbook(file))
+        {
+            wb.AddWorksheet("说明").Cell(1, 1).Value = "发生额说明";
+            wb.Save();
+        }
         Assert.Equal(new[] { "损益科目发生额导入成功!" }, Import(sa, "buttonSubjectAccrualImport_Click", file));
         DataTable dt = DbHelper.LoadDataBySql("select a.subject_code, a.subject_leval, b.subject_code p from cst_subject_accrual a left join cst_subject_accrual b on a.p_id=b.id where a.corp_id='" + corp + "' order by a.order_number limit 4", null);
         Assert.Equal("6001 1 ,600101 2 6001,600102 2 6001,6051 1 ", string.Join(",", dt.Rows.Cast<DataRow>().Select(r => string.Join(" ", r.ItemArray))));

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using ClosedXML.Excel;
 using FarPoint.Win.Spread;
 using MELTATIX.shuitongapp;
 using MELTATIX.shuitongapp.UserControls;
@@ -79,6 +80,30 @@ public class TaxTabTests
         Assert.Equal(10000d, main.Cells[16, 2].Value);
         Click(tab, "buttonReCalculateAll");
         Assert.Equal(0d, main.Cells[16, 2].Value);
+    }
+
+    // 取数函数: 编码不分大小写, 空金额为 0, 报表前面有 A1 为空的表
+    [Fact]
+    public void DataFunctionsMatchStoredCodesAndSkipBlanks()
+    {
+        DbHelper.Execute("insert or replace into cst_tax_project(id, project_code, project_name) values('ttGZ01', 'GZ01', '工资'), ('ttGZ02', 'GZ02', '福利');" +
+            "insert or replace into cst_asset_detail(id, asset_number) values('ttZC01', 'ZC01')", null);
+        DbHelper.InsertData("cst_project_amount", new Dictionary<string, object> { { "id", corp + "GZ01" }, { "corp_id", corp }, { "import_year", Year }, { "project_code", "GZ01" }, { "adjustedaccrual", 800 } });
+        DbHelper.InsertData("cst_project_amount", new Dictionary<string, object> { { "id", corp + "GZ02" }, { "corp_id", corp }, { "import_year", Year }, { "project_code", "GZ02" } });
+        DbHelper.InsertData("cst_asset_detail_accrual", new Dictionary<string, object> { { "id", corp + "ZC01" }, { "corp_id", corp }, { "import_year", Year }, { "asset_id", "ttZC01" },
+            { "ori_value", 3000d }, { "deprociation_expense", 0d }, { "total_expense", 0d } });
+        string file = Path.Combine(Path.GetTempPath(), corp + ".xlsx");
+        using (XLWorkbook wb = new XLWorkbook())
+        {
+            wb.AddWorksheet("说明").Cell("B2").Value = "见下表";
+            IXLWorksheet ws = wb.AddWorksheet("资产负债表");
+            ws.Cell("A1").Value = "资 产 负 债 表";
+            ws.Cell("A7").Value = "资产总计";
+            ws.Cell("C7").Value = 500;
+            wb.SaveAs(file);
+        }
+        DbHelper.InsertData("cst_financetab", new Dictionary<string, object> { { "id", corp }, { "corp_id", corp }, { "import_year", Year }, { "balancesheetsfile", file } });
+        Assert.Equal("800+0+3000+500", FormulaTool.getFormulaValue(new List<string>(), "xmfs(\"GZ01\",n)+xmfs(\"GZ02\",n)+zcyz(\"ZC01\",n)+zcfzb(\"资产总计\",\"期末余额\",n)", corp, Year));
     }
 
     [Fact]

@@ -7,6 +7,7 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using MELTATIX.shuitongapp.DataGridViewRichTextBox;
 using MELTATIX.shuitongapp.Utils;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace MELTATIX.shuitongapp.UserControls
@@ -56,7 +57,7 @@ namespace MELTATIX.shuitongapp.UserControls
             // Needs exactly one cst_user row for User_ID. If the request fails or success is
             // false, iLeftCount keeps its old value.
             DataTable dt = DbHelper.LoadDataBySql("select login_name,token from cst_user where id='" + User_ID + "'", null);
-            String strJsonParam = "{\"ucode\":\"" + dt.Rows[0]["login_name"] + "\",\"u_pwd\":\"" + Global.User_Pwd + "\",\"vtokenid\":\"" + dt.Rows[0]["token"] + "\"}";
+            String strJsonParam = "{\"ucode\":" + JsonConvert.ToString(dt.Rows[0]["login_name"] as string) + ",\"u_pwd\":" + JsonConvert.ToString(Global.User_Pwd) + ",\"vtokenid\":" + JsonConvert.ToString(dt.Rows[0]["token"] as string) + "}";
             try
             {
                 String result = RequestUtil.requestPost(User_ID, "fk/fk_useract!queryNum.action", strJsonParam, 1024000);
@@ -161,8 +162,8 @@ namespace MELTATIX.shuitongapp.UserControls
             int iDealStatus = strDealStatus.Equals("全部") ? -99 : (strDealStatus.Equals("未处理") ? 0 : 1);
 
             dataGridView1.Rows.Clear();
-            // A null dealstatus or isrecordprompt is read as 0.
-            dt = DbHelper.LoadDataBySql("select id, tab_code,tab_name,riskversion,riskitem,riskformula,dealsuggestion, policy, riskresult,riskdesc,checktype,ifnull(checktype,0) as checktype,ifnull(dealstatus,0) as dealstatus,dealdesc, ifnull(isrecordprompt,0) as isrecordprompt from cst_riskreport where corp_id='" + Corp_ID + "' and import_year=" + IYear + " and ifnull(dr,0)=0");
+            // A null checktype, dealstatus or isrecordprompt is read as 0.
+            dt = DbHelper.LoadDataBySql("select id, tab_code,tab_name,riskversion,riskitem,riskformula,dealsuggestion, policy, riskresult,riskdesc,ifnull(checktype,0) as checktype,ifnull(dealstatus,0) as dealstatus,dealdesc, ifnull(isrecordprompt,0) as isrecordprompt from cst_riskreport where corp_id='" + Corp_ID + "' and import_year=" + IYear + " and ifnull(dr,0)=0");
 
             if (dt != null && dt.Rows.Count > 0)
             {
@@ -281,6 +282,7 @@ namespace MELTATIX.shuitongapp.UserControls
                     //打开EXCEL文件
                     if (!SpreadTool.OpenExcelFile(fpSpread1, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"excelfile/fkjcbg.xlsx"), (FarPoint.Excel.ExcelOpenFlags)8192, "风控报告模板"))
                     {
+                        fpSpread1.Visible = false;
                         return;
                     }
                     fpSpread1.ActiveSheet = fpSpread1.Sheets[0];
@@ -320,8 +322,9 @@ namespace MELTATIX.shuitongapp.UserControls
 
                     SpreadTool.print(fpSpread1, true, true, false);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    MessageBox.Show("打印失败:" + ex.Message);
                 }
                 fpSpread1.Visible = false;
             }
@@ -502,10 +505,10 @@ namespace MELTATIX.shuitongapp.UserControls
             String strSheetList = "";
             foreach (string sheetName in listSheetName)
             {
-                strSheetList += (strSheetList.Length > 0 ? "," : "") + "\"" + sheetName + "\"";
+                strSheetList += (strSheetList.Length > 0 ? "," : "") + JsonConvert.ToString(sheetName);
             }
 
-            String strJsonParam = "{\"ucode\":\"" + dt2.Rows[0]["login_name"] + "\",\"u_pwd\":\"" + Global.RiskCheckUser_Pwd + "\",\"vtokenid\":\"" + dt2.Rows[0]["token"] + "\",\"tabnames\":[" + strSheetList + "]"
+            String strJsonParam = "{\"ucode\":" + JsonConvert.ToString(dt2.Rows[0]["login_name"] as string) + ",\"u_pwd\":" + JsonConvert.ToString(Global.RiskCheckUser_Pwd) + ",\"vtokenid\":" + JsonConvert.ToString(dt2.Rows[0]["token"] as string) + ",\"tabnames\":[" + strSheetList + "]"
                 + (checkBoxIsRecordPrompt.Checked ? ",\"isrecordprompt\":1" : "")  //是否仅查询备案提示
                 + "}";
 
@@ -520,7 +523,7 @@ namespace MELTATIX.shuitongapp.UserControls
                     JObject jo = (JObject)JsonTool<Object>.FromJson(result);
                     JArray ja = (JArray)jo["data"];
 
-                     strJsonParam = "{\"ucode\":\"" + dt2.Rows[0]["login_name"] + "\",\"u_pwd\":\"" + Global.RiskCheckUser_Pwd + "\",\"vtokenid\":\"" + dt2.Rows[0]["token"] + "\",\"tabnames\":[" + strSheetList + "],"
+                     strJsonParam = "{\"ucode\":" + JsonConvert.ToString(dt2.Rows[0]["login_name"] as string) + ",\"u_pwd\":" + JsonConvert.ToString(Global.RiskCheckUser_Pwd) + ",\"vtokenid\":" + JsonConvert.ToString(dt2.Rows[0]["token"] as string) + ",\"tabnames\":[" + strSheetList + "],"
                          + (checkBoxIsRecordPrompt.Checked ? "\"isrecordprompt\":1," : "")  //是否仅查询备案提示
                          + "\"rptmap\":{"; 
                     // Dictionary.Add throws if the server lists the same cell name twice. The
@@ -573,8 +576,8 @@ namespace MELTATIX.shuitongapp.UserControls
                     int count = 0;
                     foreach (String key in collMELTATIXExp.Keys)
                     {
-                        // Double quotes in cell names are escaped so the key stays valid JSON.
-                        strJsonParam += (count++ == 0 ? "" : ",") + "\"" + key.Replace("\"", "\\\"") + "\":\"" + collMELTATIXExp[key] + "\"";
+                        // Cell names and values are written as JSON strings, escaped where needed.
+                        strJsonParam += (count++ == 0 ? "" : ",") + JsonConvert.ToString(key) + ":" + JsonConvert.ToString(collMELTATIXExp[key]);
                     }
                     // Closes both "rptmap" and the outer object.
                     strJsonParam += "}}";

@@ -187,9 +187,10 @@ namespace MELTATIX.shuitongapp.UserControls
 						int num2 = -1;
 						int num3 = -1;
 						// Headers are read from row 0. A cell matches when it contains the header
-						// text.
+						// text. The first sheet holding all three headers is used.
 						foreach (SheetView sheetView2 in spreadInstane.Sheets)
 						{
+							num = num2 = num3 = -1;
 							for (int i = 0; i < sheetView2.ColumnCount; i++)
 							{
 								string text = sheetView2.GetText(0, i);
@@ -210,6 +211,10 @@ namespace MELTATIX.shuitongapp.UserControls
 								{
 									break;
 								}
+							}
+							if (num >= 0 && num2 >= 0 && num3 >= 0)
+							{
+								break;
 							}
 						}
 						int num4 = 0;

@@ -171,14 +171,13 @@ namespace MELTATIX.shuitongapp.Utils
         /// </summary>
         public static decimal xmfs(string xmbh, int iYear, string corp_id)
         {
-            // The lookup key is lower-cased, but stored codes keep their database case. A code
-            // therefore matches only if it is stored in lower case.
+            // Codes are looked up without regard to case.
             xmbh = xmbh.ToLower().Trim();
             string key = "xmfs_" + iYear;
             Dictionary<string, object> dicxmfs = null;
             if (!dicAll.ContainsKey(key))
             {
-                dicxmfs = new Dictionary<string, object>();
+                dicxmfs = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
                 // Queried only on the first request for a year; later calls reuse the result
                 // whatever corp_id they pass.
                 DataTable dtxmfs = DbHelper.LoadDataBySql(
@@ -187,9 +186,8 @@ namespace MELTATIX.shuitongapp.Utils
                 foreach (DataRow dr in dtxmfs.Rows)
                 {
                     // A duplicate project_code makes Add throw; the year is then left uncached and
-                    // is queried again on the next call. A null adjustedaccrual becomes "" and
-                    // makes decimal.Parse throw.
-                    dicxmfs.Add(dr["project_code"] as string, decimal.Parse(dr["adjustedaccrual"].ToString()));
+                    // is queried again on the next call. A null adjustedaccrual counts as 0.
+                    dicxmfs.Add(dr["project_code"] as string, dr["adjustedaccrual"] is DBNull ? 0m : decimal.Parse(dr["adjustedaccrual"].ToString()));
                 }
                 // Cached even when the query returns no rows, so every lookup for that year
                 // returns 0 without querying again.
@@ -239,7 +237,7 @@ namespace MELTATIX.shuitongapp.Utils
             Dictionary<string, object> dicgdzc = null;
             if (!dicAll.ContainsKey(key))
             {
-                dicgdzc = new Dictionary<string, object>();
+                dicgdzc = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
                 // 从数据库查询资产原值，计提折旧，累计折旧，填报入库，ho_ori_value ho_deprociation_expense ho_total_expense
                 DataTable dtgdzc = DbHelper.LoadDataBySql(
                     "select a.ori_value, a.deprociation_expense, a.total_expense, b.asset_number " +
@@ -303,8 +301,8 @@ namespace MELTATIX.shuitongapp.Utils
                         foreach (SheetView sheetview in fpspread.Sheets)
                         {
                             // The sheet is found by the title in cell A1 with spaces removed, not
-                            // by sheet name. An empty A1 throws here.
-                            string sheetname = sheetview.Cells[0,0].Value.ToString();
+                            // by sheet name. An empty A1 reads as "".
+                            string sheetname = Convert.ToString(sheetview.Cells[0,0].Value);
                             sheetname = sheetname.Replace(" ", "");
                             if (sheetname.Equals("资产负债表"))
                             {
@@ -409,6 +407,7 @@ namespace MELTATIX.shuitongapp.Utils
                         }
                     }
                 }
+                fpspread.Dispose();
                 dicAll.Add(key, dictmp);
             }
             else
@@ -452,7 +451,7 @@ namespace MELTATIX.shuitongapp.Utils
                         fpspread.OpenExcel(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, incomestatementfile));
                         foreach (SheetView sheetview in fpspread.Sheets)
                         {
-                            string sheetname = sheetview.Cells[0, 0].Value.ToString();
+                            string sheetname = Convert.ToString(sheetview.Cells[0, 0].Value);
                             sheetname = sheetname.Replace(" ", "");
                             if (sheetname.Equals("利润表"))
                             {
@@ -509,6 +508,7 @@ namespace MELTATIX.shuitongapp.Utils
                         }
                     }
                 }
+                fpspread.Dispose();
                 dicAll.Add(key, dictmp);
             }
             else

@@ -6,14 +6,10 @@ namespace MELTATIX.shuitongapp.Utils
     {
         public static string GuidTo18String()
         {
-            long i = 1;
             Guid guid = Guid.NewGuid();
-            foreach (byte fid in guid.ToByteArray())
-            {
-               // Factors are byte+1, so a zero byte cannot zero the product; overflow wraps
-               // silently in unchecked arithmetic.
-               i *= ((int)fid + 1);
-            }
+            // The two halves of the GUID are folded together, so all of its random bits count.
+            byte[] bytes = guid.ToByteArray();
+            long i = BitConverter.ToInt64(bytes, 0) ^ BitConverter.ToInt64(bytes, 8);
             return string.Format("00{0:x}", i - DateTime.Now.Ticks);
         }
     }
