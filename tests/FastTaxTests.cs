@@ -34,6 +34,17 @@ public class FastTaxTests
         });
     }
 
+    // 基础信息表的复选组: 未勾的在前, 代码串不以逗号开头
+    [Fact]
+    public void CheckBoxGroupJoinsCheckedCodes()
+    {
+        Dictionary<string, object> dic = new Dictionary<string, object>();
+        object tool = new shuitongapp.Utils.GssbTool(null);
+        foreach (string[] c in new[] { new[] { "r24c4", "N否" }, new[] { "r26c4", "Y是" }, new[] { "r27c4", "Y是" } })
+            Ui.Call(tool, "setMulCells", dic, c[0], c[1], "r10c1", "A000000企业基础信息表");
+        Assert.Equal("21,22", dic["r10c1"]);
+    }
+
     [Fact]
     public void FillsSavedWorkbookIntoTaxClient()
     {
@@ -92,6 +103,13 @@ public class FastTaxTests
         Wait(() => DbHelper.LoadDataBySql("select * from cst_reporttbhistory where corp_id='ft' and reportcode='A105080' and reprotstatus='填写完毕' and content=''").Rows.Count == 1);
         control.loadData();
         Assert.Equal(9, Ui.Find<DataGridView>(control, "dataGridView1").Rows.Cast<DataGridViewRow>().Select(r => r.Cells["ColumnReportname"].Value).Distinct().Count());
+
+        // 税表文件打不开: 停止
+        FkServer.GrantUses("demo", 1);
+        DbHelper.Execute("update cst_taxtab set taxtabfile=taxtabfile || '.none' where corp_id='ft'", null);
+        Click("buttonStart", stopped, 60);
+        DbHelper.Execute("update cst_taxtab set taxtabfile=replace(taxtabfile, '.none', '') where corp_id='ft'", null);
+        Assert.True(stopped());
         form.Close();
         Directory.Delete(client, true);
     }

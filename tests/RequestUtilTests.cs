@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using MELTATIX.shuitongapp.Server;
 using MELTATIX.shuitongapp.Utils;
 using Newtonsoft.Json.Linq;
@@ -35,6 +37,18 @@ namespace Tests
         [Fact]
         public void LoginAndPasswordChange()
         {
+            // 从别的工作目录启动: 服务器地址仍从程序目录的 meltatix.ini 读
+            string cwd = Environment.CurrentDirectory;
+            try
+            {
+                Environment.CurrentDirectory = Path.GetTempPath();
+                typeof(RequestUtil).GetField("serveraddr", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                Post("demo", "fk/fk_useract!login.action", "\"ucode\":\"demo\",\"u_pwd\":\"123456\"");
+            }
+            finally
+            {
+                Environment.CurrentDirectory = cwd;
+            }
             Assert.Equal("1001", (string)Post("demo", "fk/fk_useract!login.action", "\"ucode\":\"demo\",\"u_pwd\":\"123456\"")["data"]["uid"]);
             Assert.Equal("用户名或密码错误", Refusal("demo", "fk/fk_useract!login.action", "\"ucode\":\"demo\",\"u_pwd\":\"12345\""));
             string change = "\"uid\":\"1001\",\"ucode\":\"demo\",\"old_pwd\":\"123456\",\"u_pwd\":\"abc\",\"vtokenid\":\"";
@@ -69,8 +83,7 @@ namespace Tests
         [Fact]
         public void FieldMappingsForTheFormsAsked()
         {
-            // GssbTool 拼的 reportno 数组没有逗号
-            string ask = Auth + ",\"year\":\"2023\",\"nscode\":\"n\",\"gsmc\":\"g\",\"reportno\":[\"FM\"\"A000000\"\"A105080\"]";
+            string ask = Auth + ",\"year\":\"2023\",\"nscode\":\"n\",\"gsmc\":\"g\",\"reportno\":[\"FM\",\"A000000\",\"A105080\"]";
             Assert.Contains("超过最大的使用数", Refusal("1001", "fk/fk_bsact!query.action", ask));
             FkServer.GrantUses("demo", 1);
             JArray maps = (JArray)Post("1001", "fk/fk_bsact!query.action", ask)["data"];

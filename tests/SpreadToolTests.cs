@@ -50,6 +50,10 @@ public class SpreadToolTests
         Assert.Equal("核对", opened.Sheets[0].Cells[2, 2].Note);
         opened.Sheets[0].Cells[3, 2].Value = 1000d;
         Assert.Equal(1100.004, (double)opened.Sheets[1].Cells[2, 2].Value, 9);
+        // 按流打开的文件随即关闭
+        Assert.True(SpreadTool.SaveXMLFile1(spread, file + ".xml", SaveXMLOptions.None, false, null));
+        Assert.True(SpreadTool.OpenStream(new FpSpread(), file + ".xml", null));
+        File.Open(file + ".xml", FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
     }
 
     [Fact]
@@ -63,6 +67,16 @@ public class SpreadToolTests
         Assert.Equal("ROUND(C3/3,4)", main.Cells[4, 2].Formula);
         spread.Sheets[0].Cells[2, 2].Value = 50d;
         Assert.Equal("500.01", main.GetText(3, 2));
+    }
+
+    // 表间引用: 未填报表的引用整个换成 0; 表名按原文匹配
+    [Fact]
+    public void SheetReferencesMatchWholeNamesAndCells()
+    {
+        string unfiled = "A105080资产折旧、摊销及纳税调整明细表";
+        Assert.Equal("0+0+C3", FormulaTool.removeUnExistTableFormula(new List<string>(), unfiled + "!C1+" + unfiled + "!C12+C3"));
+        Workbook(Main, "3", "2", "ST表(1)!C3+1");
+        Assert.Equal(new List<string> { "ST表(1)" }, SpreadTool.getRefTableName(new List<string> { Main }, new List<string> { "ST表(1)" }));
     }
 
     [Fact]

@@ -343,9 +343,9 @@ namespace MELTATIX.shuitongapp.Utils
                 if (!listContainsTableName.Contains(strtabcode))
                 {
                     n++;
-                    // Each unfiled code is matched both bare (A!) and quoted ('A'!). Codes are
-                    // inserted as regex text, without escaping.
-                    urlpattern += (urlpattern.Length > 1 ? "|" : "") + strtabcode + @"!|'" + strtabcode + @"'!";
+                    // Each unfiled code is matched both bare (A!) and quoted ('A'!), as literal
+                    // text.
+                    urlpattern += (urlpattern.Length > 1 ? "|" : "") + Regex.Escape(strtabcode) + @"!|'" + Regex.Escape(strtabcode) + @"'!";
                 }
             }
             // A reference is an optional $, exactly one column character, an optional $ and row
@@ -360,9 +360,10 @@ namespace MELTATIX.shuitongapp.Utils
                 while (urlm.Success)
                 {
                     string tem = urlm.Groups[0].Value;
-                    // Replace changes every occurrence of the matched text, and the loop repeats
-                    // until no reference to an unfiled form remains.
-                    formula = formula.Replace(tem, "0");
+                    // Only the matched reference is replaced, so a longer reference that starts
+                    // with the same text keeps its own match. The loop repeats until no reference
+                    // to an unfiled form remains.
+                    formula = formula.Substring(0, urlm.Index) + "0" + formula.Substring(urlm.Index + tem.Length);
                     urlm = Regex.Match(formula, urlpattern);
                 }
             }
@@ -385,7 +386,7 @@ namespace MELTATIX.shuitongapp.Utils
                 if (!listContainsTableName.Contains(strtabcode))
                 {
                     n++;
-                    urlpattern += (urlpattern.Length > 1 ? "|" : "") + strtabcode + @"!|'" + strtabcode + @"'!";
+                    urlpattern += (urlpattern.Length > 1 ? "|" : "") + Regex.Escape(strtabcode) + @"!|'" + Regex.Escape(strtabcode) + @"'!";
                 }
             }
             urlpattern += @")((\$)?.(\$)?[0-9]{1,})";

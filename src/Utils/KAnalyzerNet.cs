@@ -46,7 +46,7 @@ namespace MELTATIX.shuitongapp.Utils
         public static double getSimilarity(List<string> T1, List<string> T2)
         {
 
-            if (T1 == null || T1.Count <= 0 || T2 == null || T2.Count < 0)
+            if (T1 == null || T1.Count <= 0 || T2 == null || T2.Count <= 0)
             {
                 return 0;
             }

@@ -23,8 +23,8 @@ namespace MELTATIX.shuitongapp.Utils
             foreach (string sheetName in listSheetName)
             {
                 // The "|" separator is added only after the first name, because the pattern is
-                // exactly "(" until then.
-                pattern += (pattern.Length > 1 ? "|" : "") + sheetName + "!|'" + sheetName + "'!";
+                // exactly "(" until then. Names are matched as literal text.
+                pattern += (pattern.Length > 1 ? "|" : "") + Regex.Escape(sheetName) + "!|'" + Regex.Escape(sheetName) + "'!";
             }
 
             // The sheet name may be bare or quoted, followed by an optional "$", one character, an
@@ -118,6 +118,7 @@ namespace MELTATIX.shuitongapp.Utils
             {
                 // The window takes one character before the match and one after. For "=A1+" the
                 // match "A1" at index 1 gives beginPos 0 and subLen 4, so the window is "=A1+".
+                // A match at the start of the text gets a space as the character before it.
                 beginPos = (m1.Groups[0].Index>0?m1.Groups[0].Index-1:0);
                 subLen = m1.Groups[0].Length+2;
                 // A window that reaches the last character skips the getPattern2 check. Such a
@@ -132,11 +133,11 @@ namespace MELTATIX.shuitongapp.Utils
                 }
                 else
                 {
-                    matchStr = msg.Substring(beginPos,subLen);
+                    matchStr = (m1.Groups[0].Index > 0 ? "" : " ") + msg.Substring(beginPos,subLen);
                     // A bare match is kept only if it is not preceded by "!" and is followed by an
                     // operator, bracket, comma, colon, comparison sign or whitespace.
                     m2 = Regex.Match(matchStr, getPattern2());
-                    if (!m2.Success) 
+                    if (!m2.Success || m2.Index > 0) 
                     {
                         continue;
                     }
@@ -164,6 +165,7 @@ namespace MELTATIX.shuitongapp.Utils
             r1.Text = msg;
             Dictionary<String, string> dicPosToSheetCell = getdicPosToSheetCell(r1,
             listSheetName, msg, fontsize1, color1, fontsize2, color2);
+            r1.Dispose();
             
                 // Sheet-qualified matches were added before bare ones, so the keys are sorted by
                 // start index before the text is stitched together.

@@ -68,13 +68,13 @@ namespace MELTATIX.shuitongapp.Utils
             {
                 wherestr += (string.IsNullOrEmpty(wherestr) ? "'" : ",'") + sheet_name.Trim().Replace("'", "''") + "'";
             }
-            // One capture group of alternatives, each a trimmed name followed by "!". The result
+            // One capture group of alternatives, each a trimmed literal name followed by "!". The result
             // can therefore only ever contain names from listDelSheetName, in the order they were
             // first found.
             string regP = "(";
             foreach (string sheet_name in listDelSheetName)
             {
-                regP += (regP.Length > 1 ? "|" : "") + sheet_name.Trim() + "!";
+                regP += (regP.Length > 1 ? "|" : "") + Regex.Escape(sheet_name.Trim()) + "!";
             }
             regP += ")";
             // Breadth-first walk over sheet references. Each round reads the formulas of the
@@ -163,16 +163,18 @@ namespace MELTATIX.shuitongapp.Utils
             Match m9 = Regex.Match(strpos, @"([0-9]{1,})");
             int row = int.Parse(m9.Groups[0].Value) - 1;
 
-            byte[] bytes = new byte[1];
-            bytes = System.Text.Encoding.ASCII.GetBytes(strpos.ToLower());
-            int i = bytes[0];
-            // Only the first character is read as the column, counted from 'a': "C12" gives column
-            // 2.
-            int col = i - 97;
+            // The leading letters are read as the column, counted from 'a': "C12" gives column 2
+            // and "AB12" gives column 27.
+            int col = -1;
+            foreach (char c in strpos.ToLower())
+            {
+                if (c < 'a' || c > 'z') break;
+                col = (col + 1) * 26 + (c - 'a');
+            }
             bool findSheetFlag = false;
-            // The name must be longer than 5 characters to trigger a sheet switch, so a bare
-            // position such as "C12" stays on the active sheet.
-            if (cellName.Length > 5 && !fpSpread1.ActiveSheet.SheetName.Equals(sheetName))
+            // Only a sheet-qualified name triggers a sheet switch, so a bare position such as "C12"
+            // stays on the active sheet.
+            if (arr.Length > 1 && !fpSpread1.ActiveSheet.SheetName.Equals(sheetName))
             {
                 int idx = 0;
                 foreach (SheetView curSheet in fpSpread1.Sheets)
@@ -271,14 +273,13 @@ namespace MELTATIX.shuitongapp.Utils
         /// <returns>bool</returns>
         public static bool OpenExcelFile(FpSpread ParamSpread1, string fileName, ExcelOpenFlags openflag, string title)
         {
-            // Returns true whenever OpenExcel returns without throwing. A null spread returns
+            // Returns what OpenExcel returns, or false when it throws. A null spread returns
             // false without any message.
             bool ReturnValue = false;
             if (ParamSpread1 == null) return ReturnValue;
             try
             {
                 ReturnValue = ParamSpread1.OpenExcel(fileName, openflag);
-                ReturnValue = true;
             }
             catch (Exception ex)
             {
@@ -294,7 +295,6 @@ namespace MELTATIX.shuitongapp.Utils
             try
             {
                 ReturnValue = ParamSpread1.OpenExcel(fileName, openflag, password);
-                ReturnValue = true;
             }
             catch (Exception ex)
             {
@@ -317,12 +317,10 @@ namespace MELTATIX.shuitongapp.Utils
                 if (fo.Length > 1500000)
                 {
                     ReturnValue = ParamSpread1.Open(fileName);
-                    ReturnValue = true;
                 }
                 else
                 {
                     ReturnValue = ParamSpread1.OpenExcel(fileName, ExcelOpenFlags.NoFlagsSet, password);
-                    ReturnValue = true;
                 }
             }
             catch (Exception ex)
@@ -356,12 +354,10 @@ namespace MELTATIX.shuitongapp.Utils
                     byte[] vs = Encoding.UTF8.GetBytes(content);
                     memoryStream = new MemoryStream(vs);
                     ReturnValue = ParamSpread1.Open(memoryStream);
-                    ReturnValue = true;
                 }
                 else
                 {
                     ReturnValue = ParamSpread1.OpenExcel(fileName, ExcelOpenFlags.NoFlagsSet, password);
-                    ReturnValue = true;
                 }
             }
             catch (Exception ex)
@@ -376,7 +372,6 @@ namespace MELTATIX.shuitongapp.Utils
                         sr.Close();
                         fs.Close();
                         ReturnValue = ParamSpread1.Open(fileName);
-                        ReturnValue = true;
                     }
                     catch (Exception ex2) {
                         ReturnValue = false;
@@ -411,9 +406,10 @@ namespace MELTATIX.shuitongapp.Utils
             try
             {
 
-                FileStream fs = new FileStream(fileName, FileMode.Open); 
-                ReturnValue = ParamSpread1.Open(fs);
-                ReturnValue = true;
+                using (FileStream fs = new FileStream(fileName, FileMode.Open))
+                {
+                    ReturnValue = ParamSpread1.Open(fs);
+                }
             }
             catch (Exception ex)
             {
@@ -501,7 +497,7 @@ namespace MELTATIX.shuitongapp.Utils
             bool ReturnValue = false;
             try
             {
-                ParamSpread1.Save(fileName, SaveXMLOptions.None);
+                ParamSpread1.Save(fileName, saveFlags);
                 if (showSuccessDlg)
                 {
                     MessageBox.Show(title == null ? (fileName + " 文件保存成功！") : (title + " \"" + fileName + "\" 保存成功!"), title == null ? "保存文件" : title, MessageBoxButtons.OK);
@@ -527,7 +523,7 @@ namespace MELTATIX.shuitongapp.Utils
                 // The sheet is serialized in memory so that only encrypted text ever reaches
                 // fileName. This is the counterpart of the large-file path in
                 // OpenXMLFileWithPassword.
-                ParamSpread1.Save(memoryStream, SaveXMLOptions.None);
+                ParamSpread1.Save(memoryStream, saveFlags);
                 memoryStream.Seek(0, SeekOrigin.Begin);
                 byte[] compressedBytes = memoryStream.ToArray();
                 sw = new StreamWriter(fileName);

@@ -169,8 +169,7 @@ namespace MELTATIX.shuitongapp.Server
             {
                 byte[] b = Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(i * 2, 2), 16)).ToArray();
                 string json = Encoding.UTF8.GetString(Convert.FromBase64String(Encoding.UTF8.GetString(Aes(key, false, b))));
-                // GssbTool 拼 reportno 数组时代码之间不加逗号
-                return JObject.Parse(Regex.Replace(json, "(?<=[^:,\\[{\\s])\"\"(?=[^,\\]}:\\s])", "\",\""));
+                return JObject.Parse(json);
             }
             catch
             {

@@ -12,6 +12,7 @@ using MELTATIX.shuitongapp.ValueObject;
 using MELTATIX.shuitongapp.InvokeCPP;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using Newtonsoft.Json;
 
 namespace shuitongapp.Utils
 {
@@ -535,14 +536,14 @@ namespace shuitongapp.Utils
                         {
                             hashtreenode.Add(valuelist[1], treenode[i]);
                             string tablecode = tablecodetb[valuelist[1]].ToString();
-                            fieldnodes += "\"" + tablecode + "\"";
+                            fieldnodes += (fieldnodes.Length > 1 ? "," : "") + "\"" + tablecode + "\"";
                         }
                         else
                         {
                             string[] v1 = valuelist[1].Split('-');
                             if (hashtreenode.Contains(v1[0]) == false)
                             {
-                                fieldnodes += "\"" + v1[0] + "\"";
+                                fieldnodes += (fieldnodes.Length > 1 ? "," : "") + "\"" + v1[0] + "\"";
                                 hashtreenode.Add(v1[0], treenode[i]);
                             }
                         }
@@ -1411,7 +1412,7 @@ namespace shuitongapp.Utils
             {
                 return;
             }
-            string newValue = (string)dic[cell] + "," + addValue;
+            string newValue = (string)dic[cell] == "" ? addValue : (string)dic[cell] + "," + addValue;
             dic.Remove(cell);
             dic.Add(cell, newValue);
         }
@@ -1822,6 +1823,7 @@ namespace shuitongapp.Utils
 
                 if (flag == false)
                 {
+                    stopThread();
                     return null;
                 }
                 break;
@@ -2128,7 +2130,7 @@ namespace shuitongapp.Utils
                     // fieldnodes is sent unquoted as the "reportno" value. FaxtTaxReorpt must
                     // therefore build it before the first fillReort. Once fieldData is cached,
                     // later calls in the same run never send a new list.
-                    string dtoStr = "{\"ucode\":\"" + dt_user.Rows[0]["login_name"] + "\",\"u_pwd\":\"" + Global.User_Pwd + "\",\"vtokenid\":\"" + dt_user.Rows[0]["token"] + "\",\"year\":\"" + year + "\",\"nscode\":\"" + nscode + "\",\"gsmc\":\"" + gsmc + "\",\"reportno\":" + _flydyid + "}"; ;
+                    string dtoStr = "{\"ucode\":" + JsonConvert.ToString(dt_user.Rows[0]["login_name"] as string) + ",\"u_pwd\":" + JsonConvert.ToString(Global.User_Pwd) + ",\"vtokenid\":" + JsonConvert.ToString(dt_user.Rows[0]["token"] as string) + ",\"year\":" + JsonConvert.ToString(year) + ",\"nscode\":" + JsonConvert.ToString(nscode) + ",\"gsmc\":" + JsonConvert.ToString(gsmc) + ",\"reportno\":" + _flydyid + "}"; ;
                     string rest = RequestUtil.requestPost(control.User_ID, action, dtoStr, 1024 * 1000);
                     Newtonsoft.Json.Linq.JObject joStudent = (Newtonsoft.Json.Linq.JObject)JsonTool<object>.FromJson(rest);
                     string _flysuccess = ((Newtonsoft.Json.Linq.JValue)joStudent[("success")]).Value.ToString();
@@ -2199,7 +2201,7 @@ namespace shuitongapp.Utils
                 string action = "fk/fk_useract!queryNum.action";
 
                 DataTable dt_user = DbHelper.LoadDataBySql("select * from cst_user where id=@id", new System.Data.SQLite.SQLiteParameter[] { new System.Data.SQLite.SQLiteParameter("@id", Convert.ToString(control.User_ID)) });
-                string dtoStr = "{\"ucode\":\"" + dt_user.Rows[0]["login_name"] + "\",\"u_pwd\":\"" + Global.User_Pwd + "\",\"vtokenid\":\"" + dt_user.Rows[0]["token"] + "\"}"; ;
+                string dtoStr = "{\"ucode\":" + JsonConvert.ToString(dt_user.Rows[0]["login_name"] as string) + ",\"u_pwd\":" + JsonConvert.ToString(Global.User_Pwd) + ",\"vtokenid\":" + JsonConvert.ToString(dt_user.Rows[0]["token"] as string) + "}"; ;
                 trestr = RequestUtil.requestPost(control.User_ID, action, dtoStr, 1024 * 1000);
                 Newtonsoft.Json.Linq.JObject joStudent = (Newtonsoft.Json.Linq.JObject)JsonTool<System.Object>.FromJson(trestr);
                 string _flysuccess = ((Newtonsoft.Json.Linq.JValue)joStudent[("success")]).Value.ToString();
