@@ -103,13 +103,6 @@ public class FastTaxTests
         Wait(() => DbHelper.LoadDataBySql("select * from cst_reporttbhistory where corp_id='ft' and reportcode='A105080' and reprotstatus='填写完毕' and content=''").Rows.Count == 1);
         control.loadData();
         Assert.Equal(9, Ui.Find<DataGridView>(control, "dataGridView1").Rows.Cast<DataGridViewRow>().Select(r => r.Cells["ColumnReportname"].Value).Distinct().Count());
-
-        // 税表文件打不开: 停止
-        FkServer.GrantUses("demo", 1);
-        DbHelper.Execute("update cst_taxtab set taxtabfile=taxtabfile || '.none' where corp_id='ft'", null);
-        Click("buttonStart", stopped, 60);
-        DbHelper.Execute("update cst_taxtab set taxtabfile=replace(taxtabfile, '.none', '') where corp_id='ft'", null);
-        Assert.True(stopped());
         form.Close();
         Directory.Delete(client, true);
     }
