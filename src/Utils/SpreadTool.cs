@@ -68,9 +68,9 @@ namespace MELTATIX.shuitongapp.Utils
             {
                 wherestr += (string.IsNullOrEmpty(wherestr) ? "'" : ",'") + sheet_name.Trim().Replace("'", "''") + "'";
             }
-            // One capture group of alternatives, each a trimmed literal name followed by "!". The result
-            // can therefore only ever contain names from listDelSheetName, in the order they were
-            // first found.
+            // One capture group of alternatives, each a trimmed literal name followed by "!". The
+            // result can therefore only ever contain names from listDelSheetName, in the order they
+            // were first found.
             string regP = "(";
             foreach (string sheet_name in listDelSheetName)
             {
