@@ -89,10 +89,10 @@ namespace MELTATIX.shuitongapp
                 return false;
             }
 
-            DataTable dataTable = DbHelper.LoadDataBySql("select * from cst_user where id=@id", new SQLiteParameter("@id", userid));
+            DataTable dtUser = DbHelper.LoadDataBySql("select * from cst_user where id=@id", new SQLiteParameter("@id", userid));
             // Needs a cst_user row for userid; with none, Rows[0] throws before any field is
             // checked.
-            DataRow dataRow = dataTable.Rows[0];
+            DataRow drUser = dtUser.Rows[0];
 
             if (string.IsNullOrEmpty(this.textBoxNewPassword.Text))
             {
@@ -124,8 +124,8 @@ namespace MELTATIX.shuitongapp
                 return false;
             }
 
-            string strDataJson = @"{""uid"":" + JsonConvert.ToString(dataRow["id"] as string) + @",""ucode"":" + JsonConvert.ToString(dataRow["login_name"] as string) + @",""old_pwd"":" + JsonConvert.ToString(this.textBoxOldPassword.Text) + @",""u_pwd"":" + JsonConvert.ToString(this.textBoxNewPassword.Text) + @",""vtokenid"":" + JsonConvert.ToString(dataRow["token"] as string) + @"}";
-            string retMsg = RequestUtil.requestPost(dataRow["login_name"] as string, "fk/fk_useract!modifyPwd.action", strDataJson, 1024);
+            string strDataJson = @"{""uid"":" + JsonConvert.ToString(drUser["id"] as string) + @",""ucode"":" + JsonConvert.ToString(drUser["login_name"] as string) + @",""old_pwd"":" + JsonConvert.ToString(this.textBoxOldPassword.Text) + @",""u_pwd"":" + JsonConvert.ToString(this.textBoxNewPassword.Text) + @",""vtokenid"":" + JsonConvert.ToString(drUser["token"] as string) + @"}";
+            string retMsg = RequestUtil.requestPost(drUser["login_name"] as string, "fk/fk_useract!modifyPwd.action", strDataJson, 1024);
             if (RequestUtil.isSuccess(retMsg))
             {
                 JObject retData = RequestUtil.getRetData(retMsg);
@@ -134,9 +134,9 @@ namespace MELTATIX.shuitongapp
                 // replaces the old one. The password is stored through RequestUtil.encodeStr keyed
                 // by the user id, while Global.User_Pwd keeps the typed text.
                 DbHelper.Execute("update cst_user set login_pwd=@pwd, token=@token where id=@id",
-                    new System.Collections.Generic.Dictionary<string, object> { { "@pwd", RequestUtil.encodeStr(this.textBoxNewPassword.Text, dataRow["id"] as string, 2048) },
+                    new System.Collections.Generic.Dictionary<string, object> { { "@pwd", RequestUtil.encodeStr(this.textBoxNewPassword.Text, drUser["id"] as string, 2048) },
                     { "@token", retData["vtokenid"].ToString() },
-                    { "@id", dataRow["id"] } });
+                    { "@id", drUser["id"] } });
                 Global.User_Pwd = textBoxNewPassword.Text;
                 MessageBox.Show("修改密码成功！");
                 return true;
