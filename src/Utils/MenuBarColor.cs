@@ -10,7 +10,7 @@ namespace MELTATIX.shuitongapp.Utils
     /// </summary>
     class MenuBarColor : ProfessionalColorTable
     {
-        Color ManuBarCommonColor = Color.FromArgb(0, 40, 81);      
+        Color MenuBarCommonColor = Color.FromArgb(0, 40, 81);      
         // 被选中菜单项的颜色
         Color SelectedHighlightColor = Color.BurlyWood;
         //菜单边框的颜色
@@ -22,7 +22,7 @@ namespace MELTATIX.shuitongapp.Utils
         {
             get
             {
-                return ManuBarCommonColor;
+                return MenuBarCommonColor;
             }
         }
         //菜单条目被选中时的渐变结束色
@@ -30,7 +30,7 @@ namespace MELTATIX.shuitongapp.Utils
         {
             get
             {
-                return ManuBarCommonColor;
+                return MenuBarCommonColor;
             }
         }
         //菜单条目被选中时的渐变中间色
@@ -38,21 +38,21 @@ namespace MELTATIX.shuitongapp.Utils
         {
             get
             {
-                return ManuBarCommonColor;
+                return MenuBarCommonColor;
             }
         }
         public override Color ButtonSelectedHighlight
         {
             get
             {
-                return ManuBarCommonColor;
+                return MenuBarCommonColor;
             }
         }
 
         //菜单条目被选中时的渐变起始色
         public override Color MenuItemSelectedGradientBegin
         {
-            get { return ManuBarCommonColor; }
+            get { return MenuBarCommonColor; }
         }
 
         //菜单条目被选中时的渐变结束色
@@ -60,7 +60,7 @@ namespace MELTATIX.shuitongapp.Utils
         {
             get
             {
-                return ManuBarCommonColor;
+                return MenuBarCommonColor;
             }
         }
 
