@@ -23,9 +23,9 @@ namespace MELTATIX.shuitongapp.Utils.BouncyCastleRSAUtils
         public static string EncryptUIInputText(String usercode)
         {
             //倒叙 然后加密
-            char[] charStoke = usercode.ToCharArray();
-            Array.Reverse(charStoke);
-            string usercode_r = new string(charStoke);
+            char[] chars = usercode.ToCharArray();
+            Array.Reverse(chars);
+            string usercode_r = new string(chars);
 
 
             return BouncyCastle_RSAHelper.EncryptStringForJava(usercode_r, Global.java_pubkey_modules, Global.java_pubkey_exponent,true);
@@ -50,13 +50,13 @@ namespace MELTATIX.shuitongapp.Utils.BouncyCastleRSAUtils
             }
 
             //3.加密
-            String  enrypt_hexstr= 
+            String  encrypt_base64= 
                 RSAEncryptByPublicKey(pubxml, usercode);
 
             //4转化成16进制
-            String  enrypt_hex = RSAStringUtils.Base64ToHexStr(enrypt_hexstr);
+            String  encrypt_hex = RSAStringUtils.Base64ToHexStr(encrypt_base64);
 
-            return enrypt_hex;
+            return encrypt_hex;
         }
         /// <summary>  
         ///     公钥加密, 给java用  
