@@ -109,8 +109,8 @@ namespace MELTATIX.shuitongapp.Utils.BouncyCastleRSAUtils2
             try
             {
                 PemReader reader = new PemReader(new StreamReader(publicKey));
-                Object dd = reader.ReadObject();
-                AsymmetricKeyParameter rkp = (AsymmetricKeyParameter)dd;
+                Object pemObject = reader.ReadObject();
+                AsymmetricKeyParameter rkp = (AsymmetricKeyParameter)pemObject;
 
                 IBufferedCipher c = CipherUtilities.GetCipher("RSA/ECB/PKCS1Padding");
                 c.Init(true, rkp);
@@ -129,8 +129,8 @@ namespace MELTATIX.shuitongapp.Utils.BouncyCastleRSAUtils2
             try
             {
                 PemReader pr = new PemReader(new StreamReader(privateKey), new Password(new StreamReader(password).ReadToEnd().ToCharArray()));
-                Object dd = pr.ReadObject();
-                AsymmetricKeyParameter rkp = (AsymmetricKeyParameter)dd;
+                Object pemObject = pr.ReadObject();
+                AsymmetricKeyParameter rkp = (AsymmetricKeyParameter)pemObject;
                 IBufferedCipher c = CipherUtilities.GetCipher("RSA/ECB/PKCS1Padding");
                 c.Init(false, rkp);
                 byte[] outBytes = c.DoFinal(input);
