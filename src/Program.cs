@@ -40,7 +40,7 @@ namespace MELTATIX.shuitongapp
                 Application.EnableVisualStyles();
                 Application.SetCompatibleTextRenderingDefault(false);
                 // The update dialog's result is not checked, and login always follows it.
-                DialogResult dialogResult = new FormUpdate().ShowDialog();
+                new FormUpdate().ShowDialog();
                 FormLogin login = new FormLogin();
                 login.ShowDialog();
                 // If login is cancelled or fails, Main returns and the application ends without a
