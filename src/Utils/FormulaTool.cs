@@ -36,8 +36,8 @@ namespace MELTATIX.shuitongapp.Utils
             {
                 // Curly quotes become straight quotes and the text is lower-cased, so the check
                 // ignores case.
-                string lower_2 = strFormula.Trim().Replace("“", "\"").Replace("”", "\"").Replace("‘", "'").Replace("’", "'");
-                string lowerFormula = lower_2.ToLower();
+                string plainFormula = strFormula.Trim().Replace("“", "\"").Replace("”", "\"").Replace("‘", "'").Replace("’", "'");
+                string lowerFormula = plainFormula.ToLower();
                 Match m = Regex.Match(lowerFormula, pattern);
                 return m.Success;
             }
@@ -336,7 +336,7 @@ namespace MELTATIX.shuitongapp.Utils
         {
             List<string> listtab = Global.getListTableName();
             int n = 0;
-            string urlpattern = "(";
+            string refPattern = "(";
             #region 添加不完整的报表样式
             foreach (string strtabcode in listtab)
             {
@@ -345,26 +345,26 @@ namespace MELTATIX.shuitongapp.Utils
                     n++;
                     // Each unfiled code is matched both bare (A!) and quoted ('A'!), as literal
                     // text.
-                    urlpattern += (urlpattern.Length > 1 ? "|" : "") + Regex.Escape(strtabcode) + @"!|'" + Regex.Escape(strtabcode) + @"'!";
+                    refPattern += (refPattern.Length > 1 ? "|" : "") + Regex.Escape(strtabcode) + @"!|'" + Regex.Escape(strtabcode) + @"'!";
                 }
             }
             // A reference is an optional $, exactly one column character, an optional $ and row
             // digits. So 'X'!$B$12 becomes 0.
-            urlpattern += @")((\$)?.(\$)?[0-9]{1,})";
+            refPattern += @")((\$)?.(\$)?[0-9]{1,})";
             #endregion
             // With no unfiled codes the pattern would be "()" plus the reference part, which
             // matches every cell reference. This check prevents that.
             if (n > 0)
             {
-                Match urlm = Regex.Match(formula, urlpattern);
-                while (urlm.Success)
+                Match refMatch = Regex.Match(formula, refPattern);
+                while (refMatch.Success)
                 {
-                    string tem = urlm.Groups[0].Value;
+                    string tem = refMatch.Groups[0].Value;
                     // Only the matched reference is replaced, so a longer reference that starts
                     // with the same text keeps its own match. The loop repeats until no reference
                     // to an unfiled form remains.
-                    formula = formula.Substring(0, urlm.Index) + "0" + formula.Substring(urlm.Index + tem.Length);
-                    urlm = Regex.Match(formula, urlpattern);
+                    formula = formula.Substring(0, refMatch.Index) + "0" + formula.Substring(refMatch.Index + tem.Length);
+                    refMatch = Regex.Match(formula, refPattern);
                 }
             }
             return formula;
@@ -379,22 +379,22 @@ namespace MELTATIX.shuitongapp.Utils
         {
             List<string> listtab = Global.getListTableName();
             int n = 0;
-            string urlpattern = "(";
+            string refPattern = "(";
             #region 添加不完整的报表样式
             foreach (string strtabcode in listtab)
             {
                 if (!listContainsTableName.Contains(strtabcode))
                 {
                     n++;
-                    urlpattern += (urlpattern.Length > 1 ? "|" : "") + Regex.Escape(strtabcode) + @"!|'" + Regex.Escape(strtabcode) + @"'!";
+                    refPattern += (refPattern.Length > 1 ? "|" : "") + Regex.Escape(strtabcode) + @"!|'" + Regex.Escape(strtabcode) + @"'!";
                 }
             }
-            urlpattern += @")((\$)?.(\$)?[0-9]{1,})";
+            refPattern += @")((\$)?.(\$)?[0-9]{1,})";
             #endregion
             if (n > 0)
             {
-                Match urlm = Regex.Match(formula, urlpattern);
-                return urlm.Success;
+                Match refMatch = Regex.Match(formula, refPattern);
+                return refMatch.Success;
             }
             return false;
         }
