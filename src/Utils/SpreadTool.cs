@@ -21,8 +21,8 @@ namespace MELTATIX.shuitongapp.Utils
             FpSpread fpSpread1 = new FpSpread();
             // Resolved against the application folder, not the working directory. Each call builds
             // a new spread with formulas and styles converted.
-            string mysqlTempalteFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, fileName);
-            fpSpread1.OpenExcel(mysqlTempalteFile, ExcelOpenFlags.NoFlagsSet | ExcelOpenFlags.ConvertFormulaAndStyle);//默认带样式
+            string templateFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, fileName);
+            fpSpread1.OpenExcel(templateFile, ExcelOpenFlags.NoFlagsSet | ExcelOpenFlags.ConvertFormulaAndStyle);//默认带样式
             return fpSpread1;
         }
         private static FpSpread pubfpSpread1;
@@ -38,13 +38,13 @@ namespace MELTATIX.shuitongapp.Utils
         }
         public static SheetView getSheetByName(FpSpread fpSpread1, string sheetname)
         {
-            foreach (SheetView sheet_ in fpSpread1.Sheets)
+            foreach (SheetView sheet in fpSpread1.Sheets)
             {
                 // Both names are trimmed before comparing. Hidden sheets are skipped, so a name
                 // held only by a hidden sheet returns null.
-                if (sheet_.Visible && sheet_.SheetName.Trim().Equals(sheetname.Trim()))
+                if (sheet.Visible && sheet.SheetName.Trim().Equals(sheetname.Trim()))
                 {
-                    return sheet_;
+                    return sheet;
                 }
             }
             return null;
@@ -95,22 +95,22 @@ namespace MELTATIX.shuitongapp.Utils
                         // As a result, a matched name never contains a quote and needs no doubling
                         // when it is queued again.
                         refFormula = refFormula.Replace("“", "\"").Replace("”", "\"").Replace("'", "");
-                        Match m9 = Regex.Match(refFormula, regP);
-                        while (m9.Success)
+                        Match refMatch = Regex.Match(refFormula, regP);
+                        while (refMatch.Success)
                         {
-                            string resultv = m9.Groups[1].Value;
-                            string tabname7 = resultv.Substring(0, resultv.IndexOf("!"));
-                            if (!list.Contains(tabname7))
+                            string resultv = refMatch.Groups[1].Value;
+                            string refTabName = resultv.Substring(0, resultv.IndexOf("!"));
+                            if (!list.Contains(refTabName))
                             {
-                                list.Add(tabname7);
-                                wherestr += (string.IsNullOrEmpty(wherestr) ? "'" : ",'") + tabname7 + "'";
+                                list.Add(refTabName);
+                                wherestr += (string.IsNullOrEmpty(wherestr) ? "'" : ",'") + refTabName + "'";
                             }
                             // Every occurrence of the matched name is removed before matching
                             // again, so each referenced sheet is handled once per formula and the
                             // loop ends as the text shrinks. For example, "A!B1+A!C2+B!D1" with
                             // pattern "(A!|B!)" yields "A" and then "B".
                             refFormula = refFormula.Replace(resultv, "");
-                            m9 = Regex.Match(refFormula, regP);
+                            refMatch = Regex.Match(refFormula, regP);
                         }
                     }
                     #endregion
@@ -160,8 +160,8 @@ namespace MELTATIX.shuitongapp.Utils
 
             // The row comes from the first digit run, one-based to zero-based: "Sheet1!$C12" gives
             // row 11.
-            Match m9 = Regex.Match(strpos, @"([0-9]{1,})");
-            int row = int.Parse(m9.Groups[0].Value) - 1;
+            Match rowMatch = Regex.Match(strpos, @"([0-9]{1,})");
+            int row = int.Parse(rowMatch.Groups[0].Value) - 1;
 
             // The leading letters are read as the column, counted from 'a': "C12" gives column 2
             // and "AB12" gives column 27.
@@ -669,12 +669,12 @@ namespace MELTATIX.shuitongapp.Utils
         private static void dealNote(Cell cell) { 
             string curText = cell.Text;
             string curNote = cell.Note;
-            bool f2 = !string.IsNullOrEmpty(cell.Formula);
-            if (!string.IsNullOrEmpty(curNote) || !f2)
+            bool hasFormula = !string.IsNullOrEmpty(cell.Formula);
+            if (!string.IsNullOrEmpty(curNote) || !hasFormula)
             {
                 // The timestamped prior value is appended only when the cell has no formula. An
                 // existing note is kept first, with a line break between the two parts.
-                string str = (string.IsNullOrEmpty(curNote) ? "" : curNote) + (!string.IsNullOrEmpty(curNote) && !f2 ? "\r\n" : "") + (!f2 ? DateTime.Now.ToString("G") + " 重算前值: " + curText : "");
+                string str = (string.IsNullOrEmpty(curNote) ? "" : curNote) + (!string.IsNullOrEmpty(curNote) && !hasFormula ? "\r\n" : "") + (!hasFormula ? DateTime.Now.ToString("G") + " 重算前值: " + curText : "");
                 cell.ResetNote();
                 cell.Note = str;
                 cell.NoteIndicatorSize = new Size(5, 5);
