@@ -98,12 +98,12 @@ namespace shuitongapp.Utils
 
 
             // The run executes on a thread-pool thread, so UI updates go through control.Invoke.
-            MethodInvoker me1 = new MethodInvoker(() =>
+            MethodInvoker autoLoginRun = new MethodInvoker(() =>
             {
 
                 autoLoginBjgs();
             });
-            me1.BeginInvoke(null, null);
+            autoLoginRun.BeginInvoke(null, null);
         }
 
         public delegate bool MyAutoLoginBjgsDelegate(SuperVO supervo, bool isBatchDeclare);
@@ -820,7 +820,7 @@ namespace shuitongapp.Utils
             // is closed within 2.5 seconds. It stops at the first one.
             if (subTabCode.Equals("职工薪酬纳税调整明细表"))
             { 
-                MethodInvoker method22 = new MethodInvoker(() =>
+                MethodInvoker handleNoticeDlg = new MethodInvoker(() =>
                 {
                     for (int j = 0; j < 25; j++)
                     {
@@ -832,7 +832,7 @@ namespace shuitongapp.Utils
                         }
                     }
                 });
-                method22.BeginInvoke(null, null);
+                handleNoticeDlg.BeginInvoke(null, null);
 
             }
 
