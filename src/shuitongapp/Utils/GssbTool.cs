@@ -276,7 +276,6 @@ namespace shuitongapp.Utils
                         }
                         if (item != "r33c5")
                         {
-                            string tocell = fromcellstr[i].ToString();
                             FillGsRptCell(fromcellstr[i].ToString(), content);
                         }
                         else
@@ -343,12 +342,11 @@ namespace shuitongapp.Utils
                         }
                     });
                 }
-                MethodInvoker fmTipDelgate = hanldeFmTipDelgate;
                 // The watcher starts before btnOpt(1, false), so prompts raised by that call fall
                 // within its window.
                 Invoker2.btnOpt(2, false);
                 Invoker2.activeWin();
-                fmTipDelgate.BeginInvoke(null, null);
+                hanldeFmTipDelgate.BeginInvoke(null, null);
                 Invoker2.btnOpt(1, false);
             }
             catch (Exception ex)
@@ -471,10 +469,9 @@ namespace shuitongapp.Utils
                     });
                 }
 
-                MethodInvoker fmTipDelgate = hanldeFmTipDelgate;
                 Invoker2.btnOpt(2, false);
                 Invoker2.activeWin();
-                fmTipDelgate.BeginInvoke(null, null);
+                hanldeFmTipDelgate.BeginInvoke(null, null);
                 Invoker2.btnOpt(1, false);
             }
             catch (Exception ex)
@@ -1591,8 +1588,7 @@ namespace shuitongapp.Utils
                         }
                         if (tocell.EndsWith("c5"))
                         {
-                            string value = DateTime.Now.ToString("yyyyMMdd");
-                            return value;
+                            return DateTime.Now.ToString("yyyyMMdd");
                         }
                         return "0";
                     }
@@ -1758,8 +1754,7 @@ namespace shuitongapp.Utils
         {
             Dictionary<string, object> param = new Dictionary<string, object>();
             param.Add("id", id);
-            List<SuperVO> list = VOTool.getVO("cst_corp", param);
-            return list;
+            return VOTool.getVO("cst_corp", param);
         }
 
         /// <summary>
