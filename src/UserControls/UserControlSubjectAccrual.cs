@@ -70,7 +70,7 @@ namespace MELTATIX.shuitongapp.UserControls
 		public override void loadData()
 		{
 			this.treegridview1.Nodes.Clear();
-			DataTable dataTable = DbHelper.LoadDataBySql(string.Concat(new object[]
+			DataTable dtAccrual = DbHelper.LoadDataBySql(string.Concat(new object[]
 			{
 				"select * from cst_subject_accrual where corp_id='",
 				EscapeSql(this.Corp_ID),
@@ -78,68 +78,68 @@ namespace MELTATIX.shuitongapp.UserControls
 				this.IYear,
 				" and ifnull(dr,0)=0 order by order_number"
 			}), null);
-			if (dataTable != null && dataTable.Rows.Count > 0)
+			if (dtAccrual != null && dtAccrual.Rows.Count > 0)
 			{
-				Dictionary<string, TreeGridNode> dictionary = new Dictionary<string, TreeGridNode>();
-				TreeGridNode treeGridNode = null;
-				foreach (DataRow dataRow in dataTable.Rows)
+				Dictionary<string, TreeGridNode> nodesById = new Dictionary<string, TreeGridNode>();
+				TreeGridNode node = null;
+				foreach (DataRow row in dtAccrual.Rows)
 				{
-					string text = dataRow["id"] as string;
-					string text2 = dataRow["order_number"].ToString();
-					string text3 = dataRow.IsNull("subject_code") ? "" : (dataRow["subject_code"] as string).Trim();
-					string text4 = dataRow.IsNull("subject_name") ? "" : (dataRow["subject_name"] as string).Trim();
-					string text5 = dataRow.IsNull("subject_leval") ? "" : dataRow["subject_leval"].ToString();
-					decimal d = dataRow.IsNull("subject_amount") ? 0m : decimal.Parse(dataRow["subject_amount"].ToString());
-					string text6 = dataRow.IsNull("p_id") ? "" : (dataRow["p_id"] as string).Trim();
-					if (text3 != null)
+					string id = row["id"] as string;
+					string orderNumber = row["order_number"].ToString();
+					string subjectCode = row.IsNull("subject_code") ? "" : (row["subject_code"] as string).Trim();
+					string subjectName = row.IsNull("subject_name") ? "" : (row["subject_name"] as string).Trim();
+					string level = row.IsNull("subject_leval") ? "" : row["subject_leval"].ToString();
+					decimal amount = row.IsNull("subject_amount") ? 0m : decimal.Parse(row["subject_amount"].ToString());
+					string parentId = row.IsNull("p_id") ? "" : (row["p_id"] as string).Trim();
+					if (subjectCode != null)
 					{
-						if (string.IsNullOrEmpty(text6))
+						if (string.IsNullOrEmpty(parentId))
 						{
-							treeGridNode = this.treegridview1.Nodes.Add(new object[]
+							node = this.treegridview1.Nodes.Add(new object[]
 							{
 								"",
-								text2,
-								text3,
-								text4,
-								text5,
-								d
+								orderNumber,
+								subjectCode,
+								subjectName,
+								level,
+								amount
 							});
 							// Nodes are keyed by row id so later rows can find them through p_id.
 							// A repeated id would make Add throw.
-							dictionary.Add(text, treeGridNode);
+							nodesById.Add(id, node);
 						}
-						else if (dictionary.ContainsKey(text6))
+						else if (nodesById.ContainsKey(parentId))
 						{
-							TreeGridNode parent = dictionary[text6];
-							treeGridNode = parent.Nodes.Add(new object[]
+							TreeGridNode parent = nodesById[parentId];
+							node = parent.Nodes.Add(new object[]
 							{
 								"",
-								text2,
-								text3,
-								text4,
-								text5,
-								d
+								orderNumber,
+								subjectCode,
+								subjectName,
+								level,
+								amount
 							});
-							dictionary.Add(text, treeGridNode);
+							nodesById.Add(id, node);
 							// Expands the parent so the new child is visible.
 							parent.Expand();
 						}
 						else
 						{
-							treeGridNode = this.treegridview1.Nodes.Add(new object[]
+							node = this.treegridview1.Nodes.Add(new object[]
 							{
 								"",
-								text2,
-								text3,
-								text4,
-								text5,
-								d
+								orderNumber,
+								subjectCode,
+								subjectName,
+								level,
+								amount
 							});
-							dictionary.Add(text, treeGridNode);
+							nodesById.Add(id, node);
 						}
 					}
 				}
-				dictionary.Clear();
+				nodesById.Clear();
 			}
 		}
 
@@ -160,7 +160,7 @@ namespace MELTATIX.shuitongapp.UserControls
 			}
 			else
 			{
-				DataTable dataTable = DbHelper.LoadDataBySql(string.Concat(new object[]
+				DataTable dtExisting = DbHelper.LoadDataBySql(string.Concat(new object[]
 				{
 					"select * from cst_subject_accrual where corp_id='",
 					EscapeSql(this.Corp_ID),
@@ -170,7 +170,7 @@ namespace MELTATIX.shuitongapp.UserControls
 				}), null);
 				// Asks only when rows for this year already exist. Any answer but Yes cancels the
 				// import.
-				if (dataTable != null && dataTable.Rows.Count > 0 && MessageBox.Show("已经有旧导入数据存在，重新导入数据吗?", "导入数据", MessageBoxButtons.YesNo) != DialogResult.Yes)
+				if (dtExisting != null && dtExisting.Rows.Count > 0 && MessageBox.Show("已经有旧导入数据存在，重新导入数据吗?", "导入数据", MessageBoxButtons.YesNo) != DialogResult.Yes)
 				{
 					return;
 				}
@@ -179,61 +179,61 @@ namespace MELTATIX.shuitongapp.UserControls
 				openFileDialog.Title = "打开损益科目发生额Excel文件";
 				if (openFileDialog.ShowDialog() == DialogResult.OK)
 				{
-					FpSpread spreadInstane = SpreadTool.GetSpreadInstane();
-					if (SpreadTool.OpenExcelFile(spreadInstane, openFileDialog.FileName, SpreadOpenFlags, "损益科目发生额"))
+					FpSpread spread = SpreadTool.GetSpreadInstane();
+					if (SpreadTool.OpenExcelFile(spread, openFileDialog.FileName, SpreadOpenFlags, "损益科目发生额"))
 					{
-						SheetView sheetView = null;
-						int num = -1;
-						int num2 = -1;
-						int num3 = -1;
+						SheetView subjectSheet = null;
+						int codeColumn = -1;
+						int nameColumn = -1;
+						int amountColumn = -1;
 						// Headers are read from row 0. A cell matches when it contains the header
 						// text. The first sheet holding all three headers is used.
-						foreach (SheetView sheetView2 in spreadInstane.Sheets)
+						foreach (SheetView sheet in spread.Sheets)
 						{
-							num = num2 = num3 = -1;
-							for (int i = 0; i < sheetView2.ColumnCount; i++)
+							codeColumn = nameColumn = amountColumn = -1;
+							for (int i = 0; i < sheet.ColumnCount; i++)
 							{
-								string text = sheetView2.GetText(0, i);
-								if (text.Contains("科目编码"))
+								string header = sheet.GetText(0, i);
+								if (header.Contains("科目编码"))
 								{
-									sheetView = sheetView2;
-									num = i;
+									subjectSheet = sheet;
+									codeColumn = i;
 								}
-								else if (text.Contains("科目名称"))
+								else if (header.Contains("科目名称"))
 								{
-									num2 = i;
+									nameColumn = i;
 								}
-								else if (text.Contains("发生额"))
+								else if (header.Contains("发生额"))
 								{
-									num3 = i;
+									amountColumn = i;
 								}
-								if (num >= 0 && num2 >= 0 && num3 >= 0)
+								if (codeColumn >= 0 && nameColumn >= 0 && amountColumn >= 0)
 								{
 									break;
 								}
 							}
-							if (num >= 0 && num2 >= 0 && num3 >= 0)
+							if (codeColumn >= 0 && nameColumn >= 0 && amountColumn >= 0)
 							{
 								break;
 							}
 						}
-						int num4 = 0;
-						List<int> list = new List<int>();
-						List<Dictionary<string, object>> list2 = new List<Dictionary<string, object>>();
-						List<string> list3 = new List<string>();
-						if (sheetView != null && num >= 0 && num2 >= 0 && num3 >= 0)
+						int orderNumber = 0;
+						List<int> codeLengths = new List<int>();
+						List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
+						List<string> codes = new List<string>();
+						if (subjectSheet != null && codeColumn >= 0 && nameColumn >= 0 && amountColumn >= 0)
 						{
 							try
 							{
 								// Data starts at row 1. The first blank code ends reading, so rows
 								// after a gap are ignored.
-								for (int j = 1; j < sheetView.RowCount; j++)
+								for (int j = 1; j < subjectSheet.RowCount; j++)
 								{
 									// This 1-based row count becomes order_number, which loadData
 									// sorts by.
-									num4++;
-									string text2 = sheetView.GetText(j, num).Trim();
-									if (string.IsNullOrEmpty(text2))
+									orderNumber++;
+									string code = subjectSheet.GetText(j, codeColumn).Trim();
+									if (string.IsNullOrEmpty(code))
 									{
 										break;
 									}
@@ -241,54 +241,54 @@ namespace MELTATIX.shuitongapp.UserControls
 									// which each length first appears. For "6001" followed by
 									// "600101", the levels are 1 and 2. If a 6-character code came
 									// first, it would get level 1.
-									int length = text2.Length;
-									if (!list.Contains(length))
+									int length = code.Length;
+									if (!codeLengths.Contains(length))
 									{
-										list.Add(length);
+										codeLengths.Add(length);
 									}
-									string text3 = sheetView.GetText(j, num2).Trim();
+									string name = subjectSheet.GetText(j, nameColumn).Trim();
 									// Thousands separators are stripped. Text that is not a number
 									// makes decimal.Parse throw, and that is reported at the catch
 									// below.
-									string text4 = sheetView.GetText(j, num3).Trim().Replace(",", "");
-									decimal num5 = string.IsNullOrEmpty(text4) ? 0m : decimal.Parse(text4);
-									Dictionary<string, object> dictionary = new Dictionary<string, object>();
-									dictionary.Add("id", IdTool.GuidTo18String());
-									dictionary.Add("corp_id", this.Corp_ID);
-									dictionary.Add("import_year", this.IYear);
+									string amountText = subjectSheet.GetText(j, amountColumn).Trim().Replace(",", "");
+									decimal amount = string.IsNullOrEmpty(amountText) ? 0m : decimal.Parse(amountText);
+									Dictionary<string, object> row = new Dictionary<string, object>();
+									row.Add("id", IdTool.GuidTo18String());
+									row.Add("corp_id", this.Corp_ID);
+									row.Add("import_year", this.IYear);
 									// Returns before any delete, so a duplicate aborts the whole
 									// import.
-									if (list3.Contains(text2))
+									if (codes.Contains(code))
 									{
-										MessageBox.Show("科目编码 " + text2 + " 重复, 请纠正数据！", "导入数据", MessageBoxButtons.OK);
+										MessageBox.Show("科目编码 " + code + " 重复, 请纠正数据！", "导入数据", MessageBoxButtons.OK);
 										return;
 									}
-									list3.Add(text2);
-									dictionary.Add("subject_code", text2);
-									dictionary.Add("subject_name", text3);
-									dictionary.Add("subject_amount", num5);
-									dictionary.Add("subject_leval", list.IndexOf(length) + 1);
-									dictionary.Add("order_number", num4);
+									codes.Add(code);
+									row.Add("subject_code", code);
+									row.Add("subject_name", name);
+									row.Add("subject_amount", amount);
+									row.Add("subject_leval", codeLengths.IndexOf(length) + 1);
+									row.Add("order_number", orderNumber);
 									// The parent is the nearest earlier row whose code is shorter.
 									// For 6001, 600101, 6002, the row 600101 goes under 6001, and
 									// 6002 has no parent. A row that gains a child is marked
 									// is_child = 0.
-									for (int k = list2.Count - 1; k >= 0; k--)
+									for (int k = rows.Count - 1; k >= 0; k--)
 									{
-										int length2 = (list2[k]["subject_code"] as string).Length;
-										if (length > length2)
+										int earlierLength = (rows[k]["subject_code"] as string).Length;
+										if (length > earlierLength)
 										{
-											dictionary.Add("p_id", list2[k]["id"]);
-											list2[k].Remove("is_child");
-											list2[k].Add("is_child", 0);
+											row.Add("p_id", rows[k]["id"]);
+											rows[k].Remove("is_child");
+											rows[k].Add("is_child", 0);
 											break;
 										}
 									}
-									dictionary.Add("is_child", 1);
-									dictionary.Add("dr", 0);
-									list2.Add(dictionary);
+									row.Add("is_child", 1);
+									row.Add("dr", 0);
+									rows.Add(row);
 								}
-								if (list2.Count > 0)
+								if (rows.Count > 0)
 								{
 									// Also clears this year's cst_subject_project_constrast rows.
 									DbHelper.Execute(string.Concat(new object[]
@@ -307,7 +307,7 @@ namespace MELTATIX.shuitongapp.UserControls
 										this.IYear,
 										" and ifnull(dr,0)=0"
 									}), null);
-									foreach (Dictionary<string, object> hashRow in list2)
+									foreach (Dictionary<string, object> hashRow in rows)
 									{
 										DbHelper.InsertData("cst_subject_accrual", hashRow);
 									}
@@ -357,8 +357,8 @@ namespace MELTATIX.shuitongapp.UserControls
 
 		private void InitializeComponent()
 		{
-			DataGridViewCellStyle dataGridViewCellStyle = new DataGridViewCellStyle();
-			ComponentResourceManager componentResourceManager = new ComponentResourceManager(typeof(UserControlSubjectAccrual));
+			DataGridViewCellStyle dataGridViewCellStyle1 = new DataGridViewCellStyle();
+			ComponentResourceManager resources = new ComponentResourceManager(typeof(UserControlSubjectAccrual));
 			DataGridViewCellStyle dataGridViewCellStyle2 = new DataGridViewCellStyle();
 			DataGridViewCellStyle dataGridViewCellStyle3 = new DataGridViewCellStyle();
 			DataGridViewCellStyle dataGridViewCellStyle4 = new DataGridViewCellStyle();
@@ -399,14 +399,14 @@ namespace MELTATIX.shuitongapp.UserControls
 			this.panel4.TabIndex = 2;
 			this.treegridview1.AllowUserToAddRows = false;
 			this.treegridview1.AllowUserToDeleteRows = false;
-			dataGridViewCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
-			dataGridViewCellStyle.BackColor = SystemColors.Highlight;
-			dataGridViewCellStyle.Font = new System.Drawing.Font("宋体", 9f, FontStyle.Regular, GraphicsUnit.Point, 134);
-			dataGridViewCellStyle.ForeColor = System.Drawing.Color.White;
-			dataGridViewCellStyle.SelectionBackColor = SystemColors.Highlight;
-			dataGridViewCellStyle.SelectionForeColor = SystemColors.HighlightText;
-			dataGridViewCellStyle.WrapMode = DataGridViewTriState.True;
-			this.treegridview1.ColumnHeadersDefaultCellStyle = dataGridViewCellStyle;
+			dataGridViewCellStyle1.Alignment = DataGridViewContentAlignment.MiddleCenter;
+			dataGridViewCellStyle1.BackColor = SystemColors.Highlight;
+			dataGridViewCellStyle1.Font = new System.Drawing.Font("宋体", 9f, FontStyle.Regular, GraphicsUnit.Point, 134);
+			dataGridViewCellStyle1.ForeColor = System.Drawing.Color.White;
+			dataGridViewCellStyle1.SelectionBackColor = SystemColors.Highlight;
+			dataGridViewCellStyle1.SelectionForeColor = SystemColors.HighlightText;
+			dataGridViewCellStyle1.WrapMode = DataGridViewTriState.True;
+			this.treegridview1.ColumnHeadersDefaultCellStyle = dataGridViewCellStyle1;
 			this.treegridview1.ColumnHeadersHeight = 35;
 			this.treegridview1.Columns.AddRange(new DataGridViewColumn[]
 			{
@@ -442,7 +442,7 @@ namespace MELTATIX.shuitongapp.UserControls
 			this.panel3.Size = new System.Drawing.Size(248, 50);
 			this.panel3.TabIndex = 1;
 			this.buttonSubjectAccrualDownload.AutoSize = true;
-			this.buttonSubjectAccrualDownload.BackgroundImage = (Image)componentResourceManager.GetObject("buttonSubjectAccrualDownload.BackgroundImage");
+			this.buttonSubjectAccrualDownload.BackgroundImage = (Image)resources.GetObject("buttonSubjectAccrualDownload.BackgroundImage");
 			this.buttonSubjectAccrualDownload.BackgroundImageLayout = ImageLayout.Stretch;
 			this.buttonSubjectAccrualDownload.FlatAppearance.BorderSize = 0;
 			this.buttonSubjectAccrualDownload.FlatStyle = FlatStyle.Flat;
@@ -456,7 +456,7 @@ namespace MELTATIX.shuitongapp.UserControls
 			this.buttonSubjectAccrualDownload.UseVisualStyleBackColor = true;
 			this.buttonSubjectAccrualDownload.Click += new EventHandler(this.buttonSubjectAccrualDownload_Click);
 			this.buttonSubjectAccrualImport.AutoSize = true;
-			this.buttonSubjectAccrualImport.BackgroundImage = (Image)componentResourceManager.GetObject("buttonSubjectAccrualImport.BackgroundImage");
+			this.buttonSubjectAccrualImport.BackgroundImage = (Image)resources.GetObject("buttonSubjectAccrualImport.BackgroundImage");
 			this.buttonSubjectAccrualImport.BackgroundImageLayout = ImageLayout.Stretch;
 			this.buttonSubjectAccrualImport.FlatAppearance.BorderSize = 0;
 			this.buttonSubjectAccrualImport.FlatStyle = FlatStyle.Flat;
