@@ -47,7 +47,7 @@ namespace MELTATIX.shuitongapp.UserControls
 
 		private DataGridViewTextBoxColumn ColumnAmount;
 
-		public event UserControlSubjectAccrual.SubjImportedEventHandler subjimportedEH;
+		public event SubjImportedEventHandler subjimportedEH;
 
 		public UserControlSubjectAccrual()
 		{
@@ -70,14 +70,7 @@ namespace MELTATIX.shuitongapp.UserControls
 		public override void loadData()
 		{
 			this.treegridview1.Nodes.Clear();
-			DataTable dtAccrual = DbHelper.LoadDataBySql(string.Concat(new object[]
-			{
-				"select * from cst_subject_accrual where corp_id='",
-				EscapeSql(this.Corp_ID),
-				"' and import_year=",
-				this.IYear,
-				" and ifnull(dr,0)=0 order by order_number"
-			}), null);
+			DataTable dtAccrual = DbHelper.LoadDataBySql("select * from cst_subject_accrual where corp_id='" + EscapeSql(this.Corp_ID) + "' and import_year=" + this.IYear + " and ifnull(dr,0)=0 order by order_number", null);
 			if (dtAccrual != null && dtAccrual.Rows.Count > 0)
 			{
 				Dictionary<string, TreeGridNode> nodesById = new Dictionary<string, TreeGridNode>();
@@ -160,14 +153,7 @@ namespace MELTATIX.shuitongapp.UserControls
 			}
 			else
 			{
-				DataTable dtExisting = DbHelper.LoadDataBySql(string.Concat(new object[]
-				{
-					"select * from cst_subject_accrual where corp_id='",
-					EscapeSql(this.Corp_ID),
-					"' and import_year=",
-					this.IYear,
-					" and ifnull(dr,0)=0"
-				}), null);
+				DataTable dtExisting = DbHelper.LoadDataBySql("select * from cst_subject_accrual where corp_id='" + EscapeSql(this.Corp_ID) + "' and import_year=" + this.IYear + " and ifnull(dr,0)=0", null);
 				// Asks only when rows for this year already exist. Any answer but Yes cancels the
 				// import.
 				if (dtExisting != null && dtExisting.Rows.Count > 0 && MessageBox.Show("已经有旧导入数据存在，重新导入数据吗?", "导入数据", MessageBoxButtons.YesNo) != DialogResult.Yes)
@@ -291,22 +277,8 @@ namespace MELTATIX.shuitongapp.UserControls
 								if (rows.Count > 0)
 								{
 									// Also clears this year's cst_subject_project_constrast rows.
-									DbHelper.Execute(string.Concat(new object[]
-									{
-										"delete from cst_subject_accrual where corp_id='",
-										EscapeSql(this.Corp_ID),
-										"' and import_year=",
-										this.IYear,
-										" and ifnull(dr,0)=0"
-									}), null);
-									DbHelper.Execute(string.Concat(new object[]
-									{
-										"delete from cst_subject_project_constrast where corp_id='",
-										EscapeSql(this.Corp_ID),
-										"' and import_year=",
-										this.IYear,
-										" and ifnull(dr,0)=0"
-									}), null);
+									DbHelper.Execute("delete from cst_subject_accrual where corp_id='" + EscapeSql(this.Corp_ID) + "' and import_year=" + this.IYear + " and ifnull(dr,0)=0", null);
+									DbHelper.Execute("delete from cst_subject_project_constrast where corp_id='" + EscapeSql(this.Corp_ID) + "' and import_year=" + this.IYear + " and ifnull(dr,0)=0", null);
 									foreach (Dictionary<string, object> hashRow in rows)
 									{
 										DbHelper.InsertData("cst_subject_accrual", hashRow);
