@@ -280,7 +280,7 @@ namespace MELTATIX.shuitongapp.UserControls
                 try
                 {
                     //打开EXCEL文件
-                    if (!SpreadTool.OpenExcelFile(fpSpread1, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"excelfile/fkjcbg.xlsx"), (FarPoint.Excel.ExcelOpenFlags)8192, "风控报告模板"))
+                    if (!SpreadTool.OpenExcelFile(fpSpread1, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"excelfile/fkjcbg.xlsx"), FarPoint.Excel.ExcelOpenFlags.TruncateEmptyRowsAndColumns, "风控报告模板"))
                     {
                         fpSpread1.Visible = false;
                         return;
@@ -380,7 +380,7 @@ namespace MELTATIX.shuitongapp.UserControls
                 saveFileDialog1.Title = "导出风险报告";
                 if (saveFileDialog1.ShowDialog() == DialogResult.OK)
                 {
-                    SpreadTool.SaveExcelFile(tempFpSpread, saveFileDialog1.FileName, (FarPoint.Excel.ExcelSaveFlags)16, true, "风控报告");
+                    SpreadTool.SaveExcelFile(tempFpSpread, saveFileDialog1.FileName, FarPoint.Excel.ExcelSaveFlags.UseOOXMLFormat, true, "风控报告");
                 }
             }
         }

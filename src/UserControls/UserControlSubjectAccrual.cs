@@ -15,7 +15,7 @@ namespace MELTATIX.shuitongapp.UserControls
 	{
 		public delegate void SubjImportedEventHandler();
 
-		private const ExcelOpenFlags SpreadOpenFlags = (ExcelOpenFlags)8192;
+		private const ExcelOpenFlags SpreadOpenFlags = ExcelOpenFlags.TruncateEmptyRowsAndColumns;
 
 		private IContainer components;
 
