@@ -25,7 +25,7 @@ namespace MELTATIX.shuitongapp.UserControls
         public event SelectCellHandler selectCell;
 
         private FormAsynchronizeInfo infoform;
-        private DataTable dt = null;
+        private DataTable dtRiskReport = null;
 
         public UserControlTaxTab taxTab { get; set; }
         /// <summary>
@@ -56,8 +56,8 @@ namespace MELTATIX.shuitongapp.UserControls
         {
             // Needs exactly one cst_user row for User_ID. If the request fails or success is
             // false, iLeftCount keeps its old value.
-            DataTable dt = DbHelper.LoadDataBySql("select login_name,token from cst_user where id='" + User_ID + "'", null);
-            String strJsonParam = "{\"ucode\":" + JsonConvert.ToString(dt.Rows[0]["login_name"] as string) + ",\"u_pwd\":" + JsonConvert.ToString(Global.User_Pwd) + ",\"vtokenid\":" + JsonConvert.ToString(dt.Rows[0]["token"] as string) + "}";
+            DataTable dtUser = DbHelper.LoadDataBySql("select login_name,token from cst_user where id='" + User_ID + "'", null);
+            String strJsonParam = "{\"ucode\":" + JsonConvert.ToString(dtUser.Rows[0]["login_name"] as string) + ",\"u_pwd\":" + JsonConvert.ToString(Global.User_Pwd) + ",\"vtokenid\":" + JsonConvert.ToString(dtUser.Rows[0]["token"] as string) + "}";
             try
             {
                 String result = RequestUtil.requestPost(User_ID, "fk/fk_useract!queryNum.action", strJsonParam, 1024000);
@@ -163,15 +163,15 @@ namespace MELTATIX.shuitongapp.UserControls
 
             dataGridView1.Rows.Clear();
             // A null checktype, dealstatus or isrecordprompt is read as 0.
-            dt = DbHelper.LoadDataBySql("select id, tab_code,tab_name,riskversion,riskitem,riskformula,dealsuggestion, policy, riskresult,riskdesc,ifnull(checktype,0) as checktype,ifnull(dealstatus,0) as dealstatus,dealdesc, ifnull(isrecordprompt,0) as isrecordprompt from cst_riskreport where corp_id='" + Corp_ID + "' and import_year=" + IYear + " and ifnull(dr,0)=0");
+            dtRiskReport = DbHelper.LoadDataBySql("select id, tab_code,tab_name,riskversion,riskitem,riskformula,dealsuggestion, policy, riskresult,riskdesc,ifnull(checktype,0) as checktype,ifnull(dealstatus,0) as dealstatus,dealdesc, ifnull(isrecordprompt,0) as isrecordprompt from cst_riskreport where corp_id='" + Corp_ID + "' and import_year=" + IYear + " and ifnull(dr,0)=0");
 
-            if (dt != null && dt.Rows.Count > 0)
+            if (dtRiskReport != null && dtRiskReport.Rows.Count > 0)
             {
                 // i counts only rows actually added, so Rows[i] is the new row and the serial
                 // numbers have no gaps. For example, if 5 stored rows leave 3 after filtering,
                 // they are numbered 1 to 3.
                 int i = 0;
-                foreach (DataRow row in dt.Rows)
+                foreach (DataRow row in dtRiskReport.Rows)
                 {
                     String sTabName = row["tab_name"] as string;
                     String riskversion = row["riskversion"] as string;
@@ -417,13 +417,13 @@ namespace MELTATIX.shuitongapp.UserControls
 
         private void buttonRiskCheck_Click(object sender, EventArgs e)
         {
-            DataTable dt1 = DbHelper.LoadDataBySql("select * from cst_taxtab where corp_id='" + Corp_ID + "' and import_year=" + IYear + " and ifnull(dr,0)=0");
-            if (dt1 == null || dt1.Rows.Count == 0)
+            DataTable dtTaxTab = DbHelper.LoadDataBySql("select * from cst_taxtab where corp_id='" + Corp_ID + "' and import_year=" + IYear + " and ifnull(dr,0)=0");
+            if (dtTaxTab == null || dtTaxTab.Rows.Count == 0)
             {
                 MessageBox.Show("报表未保存，不能做风控检查!", "风控检查", MessageBoxButtons.OK);
                 return;
             }
-            String bakfilePath = dt1.Rows[0]["taxtabfile"] as string;
+            String bakfilePath = dtTaxTab.Rows[0]["taxtabfile"] as string;
             if (string.IsNullOrEmpty(bakfilePath))
             {
                 MessageBox.Show("报表未保存，不能做风控检查!", "风控检查", MessageBoxButtons.OK);
@@ -485,12 +485,12 @@ namespace MELTATIX.shuitongapp.UserControls
         private void riskCheck()
         {
             FarPoint.Win.Spread.FpSpread fpSpread = new FarPoint.Win.Spread.FpSpread();
-            DataTable dt1 = DbHelper.LoadDataBySql("select * from cst_taxtab where corp_id='" + Corp_ID + "' and import_year=" + IYear + " and ifnull(dr,0)=0");
-            if (dt1 == null || dt1.Rows.Count == 0)
+            DataTable dtTaxTab = DbHelper.LoadDataBySql("select * from cst_taxtab where corp_id='" + Corp_ID + "' and import_year=" + IYear + " and ifnull(dr,0)=0");
+            if (dtTaxTab == null || dtTaxTab.Rows.Count == 0)
             {
                 return;
             }
-            String bakfilePath = dt1.Rows[0]["taxtabfile"] as string;
+            String bakfilePath = dtTaxTab.Rows[0]["taxtabfile"] as string;
             // The saved report file is opened from disk, so edits that were not saved are not
             // checked; the click handler warns about this.
             if (!SpreadTool.OpenXMLFileWithPassword(fpSpread, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, bakfilePath), RequestUtil.encodeStr(Corp_ID, Corp_ID, 2048), "打开报表文件"))
@@ -498,7 +498,7 @@ namespace MELTATIX.shuitongapp.UserControls
                 return;
             }
 
-            DataTable dt2 = DbHelper.LoadDataBySql("select login_name,token from cst_user where id='" + User_ID + "'");
+            DataTable dtUser = DbHelper.LoadDataBySql("select login_name,token from cst_user where id='" + User_ID + "'");
 
             // Builds a JSON array body of quoted sheet names in compute_index order, e.g. "A","B".
             // listSheetName must already be filled by loadData.
@@ -508,7 +508,7 @@ namespace MELTATIX.shuitongapp.UserControls
                 strSheetList += (strSheetList.Length > 0 ? "," : "") + JsonConvert.ToString(sheetName);
             }
 
-            String strJsonParam = "{\"ucode\":" + JsonConvert.ToString(dt2.Rows[0]["login_name"] as string) + ",\"u_pwd\":" + JsonConvert.ToString(Global.RiskCheckUser_Pwd) + ",\"vtokenid\":" + JsonConvert.ToString(dt2.Rows[0]["token"] as string) + ",\"tabnames\":[" + strSheetList + "]"
+            String strJsonParam = "{\"ucode\":" + JsonConvert.ToString(dtUser.Rows[0]["login_name"] as string) + ",\"u_pwd\":" + JsonConvert.ToString(Global.RiskCheckUser_Pwd) + ",\"vtokenid\":" + JsonConvert.ToString(dtUser.Rows[0]["token"] as string) + ",\"tabnames\":[" + strSheetList + "]"
                 + (checkBoxIsRecordPrompt.Checked ? ",\"isrecordprompt\":1" : "")  //是否仅查询备案提示
                 + "}";
 
@@ -523,7 +523,7 @@ namespace MELTATIX.shuitongapp.UserControls
                     JObject jo = (JObject)JsonTool<Object>.FromJson(result);
                     JArray ja = (JArray)jo["data"];
 
-                     strJsonParam = "{\"ucode\":" + JsonConvert.ToString(dt2.Rows[0]["login_name"] as string) + ",\"u_pwd\":" + JsonConvert.ToString(Global.RiskCheckUser_Pwd) + ",\"vtokenid\":" + JsonConvert.ToString(dt2.Rows[0]["token"] as string) + ",\"tabnames\":[" + strSheetList + "],"
+                     strJsonParam = "{\"ucode\":" + JsonConvert.ToString(dtUser.Rows[0]["login_name"] as string) + ",\"u_pwd\":" + JsonConvert.ToString(Global.RiskCheckUser_Pwd) + ",\"vtokenid\":" + JsonConvert.ToString(dtUser.Rows[0]["token"] as string) + ",\"tabnames\":[" + strSheetList + "],"
                          + (checkBoxIsRecordPrompt.Checked ? "\"isrecordprompt\":1," : "")  //是否仅查询备案提示
                          + "\"rptmap\":{"; 
                     // Dictionary.Add throws if the server lists the same cell name twice. The
@@ -709,7 +709,7 @@ namespace MELTATIX.shuitongapp.UserControls
                         valParam.Add("dealstatus", dealstatus);
                         DbHelper.UpdateTable("cst_riskreport", cndParam, valParam);
 
-                        dt = DbHelper.LoadDataBySql("select id, tab_code,tab_name,riskitem,riskresult,riskdesc,checktype,ifnull(checktype,0) as checktype,ifnull(dealstatus,0) as dealstatus,dealdesc, ifnull(isrecordprompt,0) as isrecordprompt  from cst_riskreport where corp_id='" + Corp_ID + "' and import_year=" + IYear + " and ifnull(dr,0)=0");
+                        dtRiskReport = DbHelper.LoadDataBySql("select id, tab_code,tab_name,riskitem,riskresult,riskdesc,checktype,ifnull(checktype,0) as checktype,ifnull(dealstatus,0) as dealstatus,dealdesc, ifnull(isrecordprompt,0) as isrecordprompt  from cst_riskreport where corp_id='" + Corp_ID + "' and import_year=" + IYear + " and ifnull(dr,0)=0");
                         String strDealStatus = comboBoxDealStatus.Text;
                         // Under "全部" the row still matches the filter. Otherwise the grid is
                         // reloaded so a row that no longer matches drops out.
@@ -741,7 +741,7 @@ namespace MELTATIX.shuitongapp.UserControls
                         valParam.Add("dealdesc", dealdesc);
                         DbHelper.UpdateTable("cst_riskreport", cndParam, valParam);
 
-                        dt = DbHelper.LoadDataBySql("select id, tab_code,tab_name,riskitem,riskresult,riskdesc,checktype,ifnull(checktype,0) as checktype,ifnull(dealstatus,0) as dealstatus,dealdesc,ifnull(isrecordprompt,0) as isrecordprompt  from cst_riskreport where corp_id='" + Corp_ID + "' and import_year=" + IYear + " and ifnull(dr,0)=0");
+                        dtRiskReport = DbHelper.LoadDataBySql("select id, tab_code,tab_name,riskitem,riskresult,riskdesc,checktype,ifnull(checktype,0) as checktype,ifnull(dealstatus,0) as dealstatus,dealdesc,ifnull(isrecordprompt,0) as isrecordprompt  from cst_riskreport where corp_id='" + Corp_ID + "' and import_year=" + IYear + " and ifnull(dr,0)=0");
                     }
 
                 }
