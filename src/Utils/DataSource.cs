@@ -145,14 +145,14 @@ namespace MELTATIX.shuitongapp.Utils
                         }
                         else
                         {
-                            return (decimal)1; // 新软件
+                            return 1; // 新软件
                         }
                     }
                     else
                     {
                         // A certification year after iyear, or a first profit year after iyear,
                         // gives no reduction.
-                        return (decimal)0.0; // 认定日期不对或获利年度比年有问题
+                        return 0; // 认定日期不对或获利年度比年有问题
                     }
                 }
                 return 0;
@@ -334,8 +334,9 @@ namespace MELTATIX.shuitongapp.Utils
                                         catch
                                         {
                                         }
-                            string mbeginningbanlance = sheetview.Cells[irow, 3].Text;
-                                        decimal beginningbanlance = 0;mbeginningbanlance = mbeginningbanlance.Replace(",", "").Replace(" ", "");
+                                        string mbeginningbanlance = sheetview.Cells[irow, 3].Text;
+                                        decimal beginningbanlance = 0;
+                                        mbeginningbanlance = mbeginningbanlance.Replace(",", "").Replace(" ", "");
                                         try
                                         {
                                             if (string.IsNullOrEmpty(mbeginningbanlance))
@@ -596,8 +597,7 @@ namespace MELTATIX.shuitongapp.Utils
                         }
                         try
                         {
-                            return decimal.Parse(sttext
-                                );
+                            return decimal.Parse(sttext);
                         }
                         catch
                         {
